@@ -1,5 +1,3 @@
-using MelviVik.Revit.MenuBuilder;
-
 namespace MelviVik.Revit.RAS.Classes
 {
     /// <summary>

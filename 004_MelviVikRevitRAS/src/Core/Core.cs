@@ -24,7 +24,6 @@ using MelviVik.Revit.RAS.Functions;
 using MelviVik.Revit.RAS.GlobalParameters;
 using MelviVik.Revit.RAS.ModifyController;
 using MelviVik.Revit.RAS.Properties;
-using MelviVik.Revit.UnitUtilities.Streamlined;
 using MelviVik.Utilities;
 using MelviVik.Utilities.AppDomainUtils;
 using Autodesk.Revit.DB;
@@ -42,6 +41,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using CommonFunctions = MelviVik.Revit.RAS.Functions.CommonFunctions;
+using InstaceTextParametersGetter = MelviVik.Revit.RAS.Classes.SortMark.InstaceTextParametersGetter;
 using SpaceFilter = MelviVik.Revit.RAS.Classes.ShowSignals.SpaceFilter;
 using View = Autodesk.Revit.DB.View;
 

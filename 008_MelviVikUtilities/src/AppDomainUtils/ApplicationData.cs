@@ -274,7 +274,7 @@ namespace MelviVik.Utilities.AppDomainUtils
             var folderWithApp = Folder;
             if (!Directory.Exists(folderWithApp))
             {
-                var folders = FileName.Split('\\');
+                var folders = Path.GetDirectoryName(FileName).Split('\\');
                 var curFolde = Folder;
                 for (var i = 0; i <= folders.Length - 1; i++)
                 {

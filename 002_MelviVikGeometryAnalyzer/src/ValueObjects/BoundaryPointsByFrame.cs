@@ -1,0 +1,7 @@
+namespace MelviVik.GeometryAnalyzer.ValueObjects
+{
+    /// <summary> Corner points taken relative to a frame. </summary>
+    public class BoundaryPointsByFrame
+    {
+    }
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+using MelviVik.ElementExtentions;
+
+namespace MelviVik.Revit.RAS.GlobalParameters
+{
+    /// <summary>
+    /// The parameters that the commands read and write, as the type files and the document name
+    /// them.
+    /// </summary>
+    public static class GlobalParameters
+    {
+        /// <summary>
+        /// How the parameters that the commands know by tool-tip name are named for the unit
+        /// system.
+        /// </summary>
+        public static ParameterMappingData GetParameterMappingData(DisplayUnit displayUnit)
+        {
+            throw new NotImplementedException("PlaceSpace: GlobalParameters.GetParameterMappingData");
+        }
+
+        public static bool CheckIfCurrentRegionIsSupported()
+        {
+            throw new NotImplementedException("PlaceSpace: GlobalParameters.CheckIfCurrentRegionIsSupported");
+        }
+
+        /// <summary>
+        /// Adds the browser's default columns for the supply or exhaust airflow to columns.
+        /// </summary>
+        public static void FillDefaultParameters(List<ParameterInfo> columns, Space space, bool supply)
+        {
+            throw new NotImplementedException("CommandCalculateSpecifiedSupplyAirflow: GlobalParameters.FillDefaultParameters");
+        }
+    }
+
+    /// <summary>
+    /// Parameter names by their tool-tip names.
+    /// </summary>
+    public class ParameterMappingData
+    {
+        public List<ParameterMapedData> Parameters = new List<ParameterMapedData>();
+
+        public bool ContainsByToolTipName(string toolTipName)
+        {
+            return GetParameterMapedDataByToolTipName(toolTipName) != null;
+        }
+
+        public ParameterMapedData GetParameterMapedDataByToolTipName(string toolTipName)
+        {
+            return Parameters.FirstOrDefault(p => p.ToolTipName == toolTipName);
+        }
+    }
+
+    public class ParameterMapedData
+    {
+        public string Name;
+        public string ToolTipName;
+    }
+}

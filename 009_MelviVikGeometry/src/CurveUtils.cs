@@ -1,0 +1,15 @@
+using Autodesk.Revit.DB;
+
+namespace MelviVik.Geometry
+{
+    public static class CurveUtils
+    {
+        /// <summary>
+        /// The start (0) or end (1) point of the curve.
+        /// </summary>
+        public static XYZ GetEndPoint(Curve curve, int index)
+        {
+            return curve.GetEndPoint(index);
+        }
+    }
+}
