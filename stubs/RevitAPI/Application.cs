@@ -7,7 +7,7 @@ using Autodesk.Revit.DB;
 namespace Autodesk.Revit.ApplicationServices
 {
     /// <summary>The host application: its documents and settings.</summary>
-    public class Application
+    public partial class Application
     {
         internal readonly List<Document> documents = new List<Document>();
         internal IDictionary<string, string> libraryPaths = new Dictionary<string, string>();
@@ -24,7 +24,7 @@ namespace Autodesk.Revit.ApplicationServices
     }
 
     /// <summary>The application as an add-in sees it at start-up.</summary>
-    public class ControlledApplication
+    public partial class ControlledApplication
     {
         readonly Application _application;
 

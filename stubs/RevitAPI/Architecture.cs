@@ -2,7 +2,7 @@
 namespace Autodesk.Revit.DB.Architecture
 {
     /// <summary>A room: enclosed by the room-bounding walls around its point, from its base up to its limit.</summary>
-    public class Room : SpatialElement
+    public partial class Room : SpatialElement
     {
         internal Room(Level level) : base("Room", level, true)
         {
@@ -25,7 +25,7 @@ namespace Autodesk.Revit.DB.Architecture
     }
 
     /// <summary>Passes rooms.</summary>
-    public class RoomFilter : ElementFilter
+    public partial class RoomFilter : ElementFilter
     {
         internal override bool Passes(Element element) => element is Room;
     }

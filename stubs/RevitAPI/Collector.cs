@@ -7,7 +7,7 @@ using System.Linq;
 namespace Autodesk.Revit.DB
 {
     /// <summary>The elements of a document that pass every filter applied; at least one is needed.</summary>
-    public class FilteredElementCollector : IEnumerable<Element>
+    public partial class FilteredElementCollector : IEnumerable<Element>
     {
         readonly Document _doc;
         readonly List<ElementFilter> _filters = new List<ElementFilter>();
@@ -45,7 +45,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A test that elements pass or fail; an inverted filter passes what the test fails.</summary>
-    public abstract class ElementFilter
+    public abstract partial class ElementFilter
     {
         internal bool inverted;
 
@@ -54,7 +54,7 @@ namespace Autodesk.Revit.DB
         internal abstract bool Passes(Element element);
     }
 
-    public class ElementCategoryFilter : ElementFilter
+    public partial class ElementCategoryFilter : ElementFilter
     {
         readonly ElementId _categoryId;
 
@@ -76,7 +76,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>Passes elements of a class; Room, Space and Area are not classes of the host's model (use SpatialElement).</summary>
-    public class ElementClassFilter : ElementFilter
+    public partial class ElementClassFilter : ElementFilter
     {
         readonly Type _type;
 
@@ -95,7 +95,7 @@ namespace Autodesk.Revit.DB
         internal override bool Passes(Element element) => _type.IsInstanceOfType(element);
     }
 
-    public class ElementIsElementTypeFilter : ElementFilter
+    public partial class ElementIsElementTypeFilter : ElementFilter
     {
         public ElementIsElementTypeFilter() : this(false)
         {
@@ -109,7 +109,7 @@ namespace Autodesk.Revit.DB
         internal override bool Passes(Element element) => element is ElementType;
     }
 
-    public class ElementLevelFilter : ElementFilter
+    public partial class ElementLevelFilter : ElementFilter
     {
         readonly ElementId _levelId;
 
@@ -121,7 +121,7 @@ namespace Autodesk.Revit.DB
         internal override bool Passes(Element element) => element.LevelId == _levelId;
     }
 
-    public class LogicalOrFilter : ElementFilter
+    public partial class LogicalOrFilter : ElementFilter
     {
         readonly List<ElementFilter> _filters;
 
@@ -138,7 +138,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>Passes areas.</summary>
-    public class AreaFilter : ElementFilter
+    public partial class AreaFilter : ElementFilter
     {
         internal override bool Passes(Element element) => element is Area;
     }

@@ -106,7 +106,7 @@ namespace Autodesk.Revit.DB
             Elements.OfType<T>().FirstOrDefault(s => (phase == null || s.createdPhaseId == phase.Id) && s.IsPointInside(point));
     }
 
-    public class DocumentSet : IEnumerable<Document>
+    public partial class DocumentSet : IEnumerable<Document>
     {
         readonly List<Document> _items;
 
@@ -126,7 +126,7 @@ namespace Autodesk.Revit.Creation
     using Autodesk.Revit.DB;
 
     /// <summary>Creates rooms, spaces, areas and area boundary lines in a document.</summary>
-    public class Document
+    public partial class Document
     {
         readonly DB.Document _doc;
 

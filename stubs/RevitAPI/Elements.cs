@@ -8,7 +8,7 @@ using System.Linq;
 namespace Autodesk.Revit.DB
 {
     /// <summary>The id of an element (or of a category: the built-in category value), equal by value.</summary>
-    public class ElementId
+    public partial class ElementId
     {
         public ElementId(int id)
         {
@@ -30,7 +30,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>An element of a document with its parameters.</summary>
-    public class Element
+    public partial class Element
     {
         internal Document doc;
         internal ElementId id;
@@ -76,12 +76,12 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A type (wall type, family symbol, link type).</summary>
-    public class ElementType : Element
+    public partial class ElementType : Element
     {
     }
 
     /// <summary>Points at an element (or, in a linked document, at the link and the element in it).</summary>
-    public class Reference
+    public partial class Reference
     {
         public Reference(Element element)
         {
@@ -97,7 +97,7 @@ namespace Autodesk.Revit.DB
             new Reference(revitLinkInstance) { LinkedElementId = ElementId, GlobalPoint = GlobalPoint };
     }
 
-    public class Category
+    public partial class Category
     {
         internal Category(BuiltInCategory bic, string name, bool allowsBoundParameters)
         {
@@ -115,7 +115,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The categories of a document.</summary>
-    public class Categories : IEnumerable<Category>
+    public partial class Categories : IEnumerable<Category>
     {
         readonly List<Category> _items = new[]
         {
@@ -140,7 +140,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A set of categories, unique by id.</summary>
-    public class CategorySet : IEnumerable<Category>
+    public partial class CategorySet : IEnumerable<Category>
     {
         readonly List<Category> _items = new List<Category>();
 
@@ -159,7 +159,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A set of elements.</summary>
-    public class ElementSet : IEnumerable<Element>
+    public partial class ElementSet : IEnumerable<Element>
     {
         readonly List<Element> _items = new List<Element>();
 
@@ -177,7 +177,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class Settings
+    public partial class Settings
     {
         internal Settings()
         {
@@ -204,7 +204,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The phases of a document, in time order.</summary>
-    public class PhaseArray : IEnumerable<Phase>
+    public partial class PhaseArray : IEnumerable<Phase>
     {
         readonly List<Phase> _items;
 
@@ -219,7 +219,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class View : Element
+    public partial class View : Element
     {
         internal ViewType viewType;
         internal List<ElementId> hiddenCategories = new List<ElementId>();
@@ -256,7 +256,7 @@ namespace Autodesk.Revit.DB
         public bool IsGrossBuildingArea { get; internal set; }
     }
 
-    public class SketchPlane : Element
+    public partial class SketchPlane : Element
     {
         Plane _plane;
 
@@ -269,7 +269,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A line element; area boundary lines are model curves of an area scheme on a level.</summary>
-    public class ModelCurve : Element
+    public partial class ModelCurve : Element
     {
         internal ElementId areaSchemeId;
         internal ElementId sketchPlaneId;
@@ -293,7 +293,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A straight wall on a level; it bounds rooms and spaces while Room Bounding is on.</summary>
-    public class Wall : Element
+    public partial class Wall : Element
     {
         internal Wall(Line line, double height)
         {
@@ -316,7 +316,7 @@ namespace Autodesk.Revit.DB
         public XYZ Orientation => XYZ.BasisZ.CrossProduct(Line.Direction);
     }
 
-    public class Family : Element
+    public partial class Family : Element
     {
         internal BuiltInCategory category;
 
@@ -335,7 +335,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A placed family symbol, free-standing or hosted in a wall.</summary>
-    public class FamilyInstance : Element
+    public partial class FamilyInstance : Element
     {
         internal ElementId hostId = ElementId.InvalidElementId;
 
@@ -377,7 +377,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The type of a link; its Room Bounding decides whether the linked walls bound host rooms and spaces.</summary>
-    public class RevitLinkType : ElementType
+    public partial class RevitLinkType : ElementType
     {
         internal RevitLinkType(bool roomBounding)
         {
@@ -388,7 +388,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A linked document placed in the host at the same coordinates.</summary>
-    public class RevitLinkInstance : Element
+    public partial class RevitLinkInstance : Element
     {
         internal Document linked;
 

@@ -2,7 +2,7 @@
 namespace Autodesk.Revit.Exceptions
 {
     /// <summary>Base of the host's exceptions.</summary>
-    public class ApplicationException : System.ApplicationException
+    public partial class ApplicationException : System.ApplicationException
     {
         public ApplicationException(string message) : base(message)
         {
@@ -10,7 +10,7 @@ namespace Autodesk.Revit.Exceptions
     }
 
     /// <summary>An argument the host cannot use.</summary>
-    public class ArgumentException : ApplicationException
+    public partial class ArgumentException : ApplicationException
     {
         public ArgumentException(string message) : base(message)
         {
@@ -18,7 +18,7 @@ namespace Autodesk.Revit.Exceptions
     }
 
     /// <summary>A call that the object's current state does not allow.</summary>
-    public class InvalidOperationException : ApplicationException
+    public partial class InvalidOperationException : ApplicationException
     {
         public InvalidOperationException(string message) : base(message)
         {
@@ -26,7 +26,7 @@ namespace Autodesk.Revit.Exceptions
     }
 
     /// <summary>The user cancelled a pick (Esc).</summary>
-    public class OperationCanceledException : ApplicationException
+    public partial class OperationCanceledException : ApplicationException
     {
         public OperationCanceledException(string message) : base(message)
         {

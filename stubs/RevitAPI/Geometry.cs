@@ -8,7 +8,7 @@ using System.Globalization;
 namespace Autodesk.Revit.DB
 {
     /// <summary>A point or vector in feet.</summary>
-    public class XYZ
+    public partial class XYZ
     {
         public XYZ() : this(0, 0, 0)
         {
@@ -55,7 +55,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A 2D point (plan coordinates for rooms, spaces and areas).</summary>
-    public class UV
+    public partial class UV
     {
         public UV() : this(0, 0)
         {
@@ -72,7 +72,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A bounded curve.</summary>
-    public abstract class Curve
+    public abstract partial class Curve
     {
         public abstract double Length { get; }
         public abstract XYZ GetEndPoint(int index);
@@ -82,7 +82,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A straight bounded line.</summary>
-    public class Line : Curve
+    public partial class Line : Curve
     {
         /// <summary>Shorter curves are refused, as by the host.</summary>
         const double ShortCurveTolerance = 0.00256;
@@ -117,7 +117,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A chain of curves.</summary>
-    public class CurveLoop : IEnumerable<Curve>
+    public partial class CurveLoop : IEnumerable<Curve>
     {
         readonly List<Curve> _curves = new List<Curve>();
 
@@ -134,7 +134,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class Plane
+    public partial class Plane
     {
         Plane(XYZ normal, XYZ origin)
         {
@@ -148,11 +148,11 @@ namespace Autodesk.Revit.DB
         public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin) => new Plane(normal, origin);
     }
 
-    public abstract class Location
+    public abstract partial class Location
     {
     }
 
-    public class LocationPoint : Location
+    public partial class LocationPoint : Location
     {
         public LocationPoint(XYZ point, double rotation = 0)
         {
@@ -164,7 +164,7 @@ namespace Autodesk.Revit.DB
         public double Rotation { get; }
     }
 
-    public class LocationCurve : Location
+    public partial class LocationCurve : Location
     {
         public LocationCurve(Curve curve)
         {
@@ -175,7 +175,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>One edge of a room's, space's or area's boundary and the element that bounds it there.</summary>
-    public class BoundarySegment
+    public partial class BoundarySegment
     {
         readonly Curve _curve;
 
@@ -197,7 +197,7 @@ namespace Autodesk.Revit.DB
 
     /// <summary>Options of GetBoundarySegments. The model's outlines stand for the bounding elements, so every
     /// location gives the same outline.</summary>
-    public class SpatialElementBoundaryOptions
+    public partial class SpatialElementBoundaryOptions
     {
         public SpatialElementBoundaryLocation SpatialElementBoundaryLocation { get; set; } = SpatialElementBoundaryLocation.Finish;
     }

@@ -2,7 +2,7 @@
 namespace Autodesk.Revit.DB.Mechanical
 {
     /// <summary>An MEP space: enclosed like a room, with the specified airflows (cubic feet per second).</summary>
-    public class Space : SpatialElement
+    public partial class Space : SpatialElement
     {
         internal Space(Level level) : base("Space", level, true)
         {
@@ -28,7 +28,7 @@ namespace Autodesk.Revit.DB.Mechanical
     }
 
     /// <summary>Passes spaces.</summary>
-    public class SpaceFilter : ElementFilter
+    public partial class SpaceFilter : ElementFilter
     {
         internal override bool Passes(Element element) => element is Space;
     }

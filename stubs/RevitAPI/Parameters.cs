@@ -8,7 +8,7 @@ using System.Linq;
 namespace Autodesk.Revit.DB
 {
     /// <summary>An identifier of a spec (data type) or a parameter group, equal by its TypeId.</summary>
-    public class ForgeTypeId
+    public partial class ForgeTypeId
     {
         internal static readonly Dictionary<string, string> Labels = new Dictionary<string, string>();
 
@@ -89,7 +89,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>What a parameter is: name, data type and group.</summary>
-    public abstract class Definition
+    public abstract partial class Definition
     {
         internal ForgeTypeId dataType;
         internal ForgeTypeId groupTypeId = new ForgeTypeId();
@@ -105,14 +105,14 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The definition of a built-in or document-bound parameter.</summary>
-    public class InternalDefinition : Definition
+    public partial class InternalDefinition : Definition
     {
         public BuiltInParameter BuiltInParameter { get; internal set; } = BuiltInParameter.INVALID;
         public bool Visible { get; internal set; } = true;
     }
 
     /// <summary>A definition held in a shared parameter file.</summary>
-    public class ExternalDefinition : Definition
+    public partial class ExternalDefinition : Definition
     {
         public Guid GUID { get; internal set; }
         public bool Visible { get; internal set; }
@@ -122,7 +122,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A value of an element, stored or computed from the element.</summary>
-    public class Parameter
+    public partial class Parameter
     {
         internal object value;
         internal readonly Func<object> getter;
@@ -196,7 +196,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The parameters of an element.</summary>
-    public class ParameterSet : IEnumerable<Parameter>
+    public partial class ParameterSet : IEnumerable<Parameter>
     {
         readonly List<Parameter> _items;
 

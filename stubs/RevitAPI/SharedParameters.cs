@@ -9,7 +9,7 @@ using System.Linq;
 namespace Autodesk.Revit.DB
 {
     /// <summary>A shared parameter file: tab-separated GROUP and PARAM lines; every change is written at once.</summary>
-    public class DefinitionFile
+    public partial class DefinitionFile
     {
         static readonly Dictionary<ForgeTypeId, string> Tokens = new Dictionary<ForgeTypeId, string>
         {
@@ -66,7 +66,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class DefinitionGroups : IEnumerable<DefinitionGroup>
+    public partial class DefinitionGroups : IEnumerable<DefinitionGroup>
     {
         readonly DefinitionFile _file;
 
@@ -91,7 +91,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class DefinitionGroup
+    public partial class DefinitionGroup
     {
         internal readonly DefinitionFile file;
         internal readonly int id;
@@ -108,7 +108,7 @@ namespace Autodesk.Revit.DB
         public Definitions Definitions => new Definitions(this);
     }
 
-    public class Definitions : IEnumerable<Definition>
+    public partial class Definitions : IEnumerable<Definition>
     {
         readonly DefinitionGroup _group;
 
@@ -139,7 +139,7 @@ namespace Autodesk.Revit.DB
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 
-    public class ExternalDefinitionCreationOptions
+    public partial class ExternalDefinitionCreationOptions
     {
         readonly ForgeTypeId _dataType;
 
@@ -157,12 +157,12 @@ namespace Autodesk.Revit.DB
         public ForgeTypeId GetDataType() => _dataType;
     }
 
-    public abstract class Binding
+    public abstract partial class Binding
     {
     }
 
     /// <summary>A binding to the elements of some categories.</summary>
-    public abstract class ElementBinding : Binding
+    public abstract partial class ElementBinding : Binding
     {
         protected ElementBinding(CategorySet categories)
         {
@@ -173,7 +173,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>Binds a parameter to the instances of the categories.</summary>
-    public class InstanceBinding : ElementBinding
+    public partial class InstanceBinding : ElementBinding
     {
         public InstanceBinding() : base(null)
         {
@@ -185,7 +185,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The parameters bound in a document, by name. Every element of a bound category carries the parameter.</summary>
-    public class BindingMap
+    public partial class BindingMap
     {
         internal class Entry
         {

@@ -8,7 +8,7 @@ namespace Autodesk.Revit.DB
 {
     /// <summary>A room, space or area. It is enclosed when its point lies in a closed region of its level;
     /// otherwise (or unplaced) it has no boundary and area 0.</summary>
-    public class SpatialElement : Element
+    public partial class SpatialElement : Element
     {
         /// <summary>The upper limit offset that a new room or space gets, in feet.</summary>
         internal const double DefaultLimitOffset = 8.0;
@@ -109,7 +109,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>An area of an area scheme, bounded by that scheme's boundary lines on its level.</summary>
-    public class Area : SpatialElement
+    public partial class Area : SpatialElement
     {
         internal ElementId areaSchemeId;
 

@@ -63,7 +63,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>One undoable change of a document; only one is open per document at a time.</summary>
-    public class Transaction : IDisposable
+    public partial class Transaction : IDisposable
     {
         readonly Document _doc;
         string _name;
@@ -135,7 +135,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A part of the open transaction that can be rolled back on its own.</summary>
-    public class SubTransaction : IDisposable
+    public partial class SubTransaction : IDisposable
     {
         readonly Document _doc;
         TransactionStatus _status = TransactionStatus.Uninitialized;
@@ -181,7 +181,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>How a transaction treats its failures.</summary>
-    public class FailureHandlingOptions
+    public partial class FailureHandlingOptions
     {
         IFailuresPreprocessor _preprocessor;
 
@@ -205,7 +205,7 @@ namespace Autodesk.Revit.DB
         FailureProcessingResult PreprocessFailures(FailuresAccessor failuresAccessor);
     }
 
-    public class FailureDefinitionId
+    public partial class FailureDefinitionId
     {
         public FailureDefinitionId(Guid guid)
         {
@@ -227,7 +227,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>A warning about some elements.</summary>
-    public class FailureMessage
+    public partial class FailureMessage
     {
         readonly FailureDefinitionId _id;
         readonly List<ElementId> _failing = new List<ElementId>();
@@ -249,7 +249,7 @@ namespace Autodesk.Revit.DB
         public ICollection<ElementId> GetFailingElements() => _failing.ToList();
     }
 
-    public class FailureMessageAccessor
+    public partial class FailureMessageAccessor
     {
         internal readonly FailureMessage message;
 
@@ -265,7 +265,7 @@ namespace Autodesk.Revit.DB
     }
 
     /// <summary>The failures posted in a committing transaction.</summary>
-    public class FailuresAccessor
+    public partial class FailuresAccessor
     {
         readonly Document _doc;
         readonly int _first;

@@ -58,7 +58,7 @@ namespace Autodesk.Revit.UI
     }
 
     /// <summary>A document as shown to the user; every UIDocument of a document shares its selection and picks.</summary>
-    public class UIDocument
+    public partial class UIDocument
     {
         public UIDocument(Document document)
         {

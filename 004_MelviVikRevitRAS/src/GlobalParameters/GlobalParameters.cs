@@ -15,11 +15,12 @@ namespace MelviVik.Revit.RAS.GlobalParameters
     {
         /// <summary>
         /// How the parameters that the commands know by tool-tip name are named for the unit
-        /// system.
+        /// system: the library's type files and the documents of both systems use the same names,
+        /// so none is renamed.
         /// </summary>
         public static ParameterMappingData GetParameterMappingData(DisplayUnit displayUnit)
         {
-            throw new NotImplementedException("PlaceSpace: GlobalParameters.GetParameterMappingData");
+            return new ParameterMappingData();
         }
 
         public static bool CheckIfCurrentRegionIsSupported()
