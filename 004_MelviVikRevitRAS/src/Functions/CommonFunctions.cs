@@ -17,7 +17,35 @@ namespace MelviVik.Revit.RAS.Functions
         /// </summary>
         public static bool PlaceRoomSpaceCopy(XYZ point, Element source, Document doc, UIApplication uiApp, List<Document> allDocuments)
         {
-            throw new NotImplementedException("CommandCopyElement: CommonFunctions.PlaceRoomSpaceCopy");
+            var view = uiApp.ActiveUIDocument.ActiveView;
+            var level = view.GenLevel;
+            var phase = MelviVik.ElementUtils.PhaseUtils.GetPhase(view);
+            var pointOnLevel = new XYZ(point.X, point.Y, level.Elevation);
+            foreach (var document in allDocuments)
+            {
+                var isDocumentLinked = MelviVik.ElementUtils.DocumentUtils.IsDocumentLinked(document, doc);
+                var existing = source is Space
+                    ? (Element)MelviVik.ElementUtils.SpatialElementUtils.GetSpaceAtPointWithPhasePriority(pointOnLevel, document, phase, isDocumentLinked)
+                    : MelviVik.ElementUtils.SpatialElementUtils.GetRoomAtPointWithPhasePriority(pointOnLevel, document, phase, isDocumentLinked);
+                if (existing != null)
+                {
+                    return false;
+                }
+            }
+
+            Element copy;
+            if (source is Space)
+            {
+                copy = doc.Create.NewSpace(level, phase, new UV(point.X, point.Y));
+            }
+            else
+            {
+                copy = doc.Create.NewRoom(level, new UV(point.X, point.Y));
+                copy.CreatedPhaseId = phase.Id;
+            }
+
+            MelviVik.ElementUtils.SpatialElementUtils.MatchSpaceRoomParameters(source, copy);
+            return true;
         }
 
         /// <summary>
@@ -26,7 +54,50 @@ namespace MelviVik.Revit.RAS.Functions
         /// </summary>
         public static bool SpaceDivisionInvokation(Document doc, List<Space> spaces, ref int insertedCount, ref bool linkedFileFoundWithoutBoundaryElements)
         {
-            throw new NotImplementedException("CommandDivideSpace: CommonFunctions.SpaceDivisionInvokation");
+            var levels = new List<Level>();
+            foreach (var element in new FilteredElementCollector(doc).OfClass(typeof(Level)).ToElements())
+            {
+                levels.Add((Level)element);
+            }
+
+            levels.Sort((a, b) => a.Elevation.CompareTo(b.Elevation));
+            var hasLinks = MelviVik.ElementUtils.DocumentUtils.GetLinkedDocuments(doc).Count > 0;
+            foreach (var space in spaces)
+            {
+                var upperLimit = space.UpperLimit;
+                var limitOffset = space.LimitOffset;
+                var top = upperLimit.Elevation + limitOffset;
+                var point = ((LocationPoint)space.Location).Point;
+                var phase = MelviVik.ElementUtils.PhaseUtils.GetPhase(space);
+                var lower = space;
+                foreach (var level in levels)
+                {
+                    if (level.Elevation <= space.Level.Elevation || level.Elevation >= top)
+                    {
+                        continue;
+                    }
+
+                    // The space below now ends at this level, where the next one begins.
+                    lower.UpperLimit = level;
+                    lower.LimitOffset = 0;
+                    var upper = doc.Create.NewSpace(level, phase, new UV(point.X, point.Y));
+                    MelviVik.ElementUtils.SpatialElementUtils.MatchSpaceRoomParameters(space, upper);
+                    upper.BaseOffset = 0;
+                    insertedCount++;
+                    if (hasLinks && upper.Area == 0)
+                    {
+                        linkedFileFoundWithoutBoundaryElements = true;
+                    }
+
+                    lower = upper;
+                }
+
+                // The highest one keeps the original's upper limit.
+                lower.UpperLimit = upperLimit;
+                lower.LimitOffset = limitOffset;
+            }
+
+            return insertedCount > 0;
         }
 
         public static DataLoadSettings GetDataLoadConfigurationSettings()
