@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Autodesk.Revit.DB;
 
 namespace MelviVik.Revit.RAS.Classes
 {
@@ -15,8 +16,18 @@ namespace MelviVik.Revit.RAS.Classes
     /// </summary>
     public class RulesParameter
     {
-        public string WallFunction;
-        public string BoundaryLocation;
+        public WallFunction WallFunction;
+        public BoundaryLocation BoundaryLocation;
+    }
+
+    /// <summary>
+    /// A place across a wall: its centre line, its face toward the room or its face away from the room.
+    /// </summary>
+    public enum BoundaryLocation
+    {
+        WallCenter,
+        InnerFace,
+        OuterFace,
     }
 
     public static class PreselectedRulesXML
