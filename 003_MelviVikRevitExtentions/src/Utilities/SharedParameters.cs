@@ -1,6 +1,8 @@
-using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using Autodesk.Revit.DB;
+using MelviVik.Utilities.AppDomainUtils;
 
 namespace MelviVik.Revit.Extentions.Utilities
 {
@@ -33,10 +35,39 @@ namespace MelviVik.Revit.Extentions.Utilities
             public bool Hidden;
         }
 
+        /// <summary>
+        /// Adds the definitions that the group of the application's shared parameter file lacks
+        /// (a name found in any group is taken from there) and, with bind, binds each to the
+        /// instances of its categories in its parameter group. A bound one is bound again with the
+        /// new categories only with reInsert. With no shared parameter file set, an empty
+        /// sharedParametersFile is made in the product's data folder and set. Every definition is
+        /// bound to instances; IsInstance and the flags c to f are not read.
+        /// </summary>
         public static void CreateSharedParametersNew(Document doc, string sharedParametersFile, string groupName, Dictionary<string, Definition> definitions,
-            bool a, bool b, bool c, bool d, bool e, bool f)
+            bool reInsert, bool bind, bool c, bool d, bool e, bool f)
         {
-            throw new NotImplementedException("GeneralParameter/SortMark: SharedParameters.CreateSharedParametersNew");
+            var application = doc.Application;
+            if (application.OpenSharedParameterFile() == null)
+            {
+                application.SharedParametersFilename = ApplicationData.GetFileNameInToolsFolder(sharedParametersFile, false);
+                File.AppendAllText(application.SharedParametersFilename, string.Empty);
+            }
+
+            var file = application.OpenSharedParameterFile();
+            var group = file.Groups.get_Item(groupName) ?? file.Groups.Create(groupName);
+            foreach (var definition in definitions.Values)
+            {
+                var external = file.Groups.SelectMany(g => g.Definitions).FirstOrDefault(x => x.Name == definition.Name)
+                    ?? group.Definitions.Create(new ExternalDefinitionCreationOptions(definition.Name, definition.DataType) { Visible = !definition.Hidden });
+                if (bind)
+                {
+                    var binding = new InstanceBinding(definition.Categories);
+                    if (!doc.ParameterBindings.Insert(external, binding, definition.ParameterGroup) && reInsert)
+                    {
+                        doc.ParameterBindings.ReInsert(external, binding, definition.ParameterGroup);
+                    }
+                }
+            }
         }
     }
 }

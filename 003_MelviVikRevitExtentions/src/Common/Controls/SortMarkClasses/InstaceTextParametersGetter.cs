@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Data;
 using Autodesk.Revit.DB;
@@ -12,12 +11,27 @@ namespace MelviVik.Revit.Extentions.Common.Controls.SortMarkClasses
         /// </summary>
         public static DataTable GetParameterGroupNames(List<ForgeTypeId> groups)
         {
-            throw new NotImplementedException("SortMark: InstaceTextParametersGetter.GetParameterGroupNames");
+            var table = new DataTable();
+            table.Columns.Add("groupName", typeof(string));
+            table.Columns.Add("group", typeof(ForgeTypeId));
+            foreach (var group in groups)
+            {
+                table.Rows.Add(LabelUtils.GetLabelForGroup(group), group);
+            }
+
+            return table;
         }
 
+        /// <summary>
+        /// The parameter groups that architectural elements (rooms, areas and their lines) show.
+        /// </summary>
         public static List<ForgeTypeId> GetArchitecturalParametersGroup()
         {
-            throw new NotImplementedException("SortMark: InstaceTextParametersGetter.GetArchitecturalParametersGroup");
+            return new List<ForgeTypeId>
+            {
+                GroupTypeId.IdentityData, GroupTypeId.Constraints, GroupTypeId.Dimensions, GroupTypeId.Phasing,
+                GroupTypeId.Data, GroupTypeId.Text, GroupTypeId.General,
+            };
         }
     }
 }
