@@ -38,7 +38,7 @@ namespace MelviVik.Revit.Extentions.Calculate.Areas
         /// </summary>
         public Result Configuration()
         {
-            var names = GetRooms().SelectMany(r => r.Parameters.Cast<Parameter>())
+            var names = GetRooms().SelectMany(r => r.Parameters)
                 .Where(p => !p.IsReadOnly && p.StorageType == StorageType.Double
                     && (p.Definition as InternalDefinition)?.BuiltInParameter == BuiltInParameter.INVALID)
                 .Select(p => p.Definition.Name).Distinct().OrderBy(n => n).ToList();
