@@ -115,21 +115,9 @@ namespace MelviVik.Tests.Parameters
         {
             var room = Room(model.Level1, 10, 7);
             var space = model.Add(d => d.Create.NewSpace(model.Level1, new UV(30, 7)));
-            // The runner loads a shadow copy of the add-in; its library stays in the output folder.
-            var installed = CurrentComponent.InstalledComponent;
-            var libraryLocation = installed.LibraryLocation;
-            installed.LibraryLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Library");
-
             using (var dialogs = new Dialogs(Choose("Name", "Ceiling Height", "buttonCreate")))
             {
-                try
-                {
-                    Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "CreateParameters"));
-                }
-                finally
-                {
-                    installed.LibraryLocation = libraryLocation;
-                }
+                Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "CreateParameters"));
 
                 Assert.Equal(new[] { "Create Parameters" }, dialogs.Shown);
             }
