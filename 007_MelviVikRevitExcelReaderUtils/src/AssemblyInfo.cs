@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("MelviVik.Tests")]
+[assembly: InternalsVisibleTo("Libraries")]
