@@ -29,11 +29,20 @@ namespace MelviVik.Revit.RAS.GlobalParameters
         }
 
         /// <summary>
-        /// Adds the browser's default columns for the supply or exhaust airflow to columns.
+        /// Adds the browser's default columns for the supply or exhaust airflow to columns: the
+        /// space's name, number, area and volume, the two airflows that the computed one comes from,
+        /// and last the computed one.
         /// </summary>
         public static void FillDefaultParameters(List<ParameterInfo> columns, Space space, bool supply)
         {
-            throw new NotImplementedException("CommandCalculateSpecifiedSupplyAirflow: GlobalParameters.FillDefaultParameters");
+            var parameters = new List<BuiltInParameter>
+            {
+                BuiltInParameter.ROOM_NAME, BuiltInParameter.ROOM_NUMBER, BuiltInParameter.ROOM_AREA, BuiltInParameter.ROOM_VOLUME,
+                supply ? BuiltInParameter.ROOM_DESIGN_EXHAUST_AIRFLOW_PARAM : BuiltInParameter.ROOM_DESIGN_SUPPLY_AIRFLOW_PARAM,
+                BuiltInParameter.ROOM_DESIGN_RETURN_AIRFLOW_PARAM,
+                supply ? BuiltInParameter.ROOM_DESIGN_SUPPLY_AIRFLOW_PARAM : BuiltInParameter.ROOM_DESIGN_EXHAUST_AIRFLOW_PARAM,
+            };
+            columns.AddRange(parameters.Select(p => new ParameterInfo(space.get_Parameter(p), true)));
         }
     }
 
