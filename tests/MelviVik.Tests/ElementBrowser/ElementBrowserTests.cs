@@ -58,19 +58,14 @@ namespace MelviVik.Tests.ElementBrowser
                 Click(f, "buttonOK");
             };
 
-            // Dialogs answers a form once: the reopened browser is answered when it shows again.
             using (var dialogs = new Dialogs((Action<Form>)(f =>
             {
                 rows.Add(Grid(f).Rows.Count);
-                f.VisibleChanged += (s, e) =>
-                {
-                    if (f.Visible && rows.Count == 1) f.BeginInvoke(editPicked, f);
-                };
                 Click(f, "buttonPick");
-            })))
+            }), editPicked))
             {
                 Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "ModifyElements", (BuiltInCategory?)BuiltInCategory.OST_Rooms));
-                Assert.Equal("Modify Elements", dialogs.Shown.Single());
+                Assert.Equal(new[] { "Modify Elements", "Modify Elements" }, dialogs.Shown);
             }
 
             Assert.Equal(new[] { 2, 1 }, rows);

@@ -8,7 +8,7 @@ namespace MelviVik.Tests.Support
 {
     /// <summary>
     /// Answers the modal dialogs that the code under test opens, in the order given, and records
-    /// the text of each. An answer is a DialogResult, or an action that fills and closes the form.
+    /// the text of each, a form shown again counting again. An answer is a DialogResult, or an action that fills and closes the form.
     /// A dialog with no answer left is cancelled and recorded, so a test never waits for a person.
     /// </summary>
     internal sealed class Dialogs : IDisposable
@@ -37,6 +37,8 @@ namespace MelviVik.Tests.Support
             }
 
             answered.Add(form);
+            // A form that closes is answered again when it is shown again.
+            form.VisibleChanged += (s, e) => answered.Remove(form);
             var text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             Shown.Add(text != null ? (string)text.GetValue(form) : form.Text);
             if (answers.Count == 0)
