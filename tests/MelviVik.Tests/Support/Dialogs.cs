@@ -37,6 +37,8 @@ namespace MelviVik.Tests.Support
             }
 
             answered.Add(form);
+            // A closed form may be shown again and is then answered again.
+            form.FormClosed += (s, e) => answered.Remove(form);
             var text = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
             Shown.Add(text != null ? (string)text.GetValue(form) : form.Text);
             if (answers.Count == 0)
