@@ -1,10 +1,12 @@
-using System;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using MelviVik.ElementExtentions;
+using MelviVik.ElementUtils;
+using MelviVik.Revit.Extentions.Common.Controls.DataReader;
+using MelviVik.Revit.RAS.Forms;
 
 namespace MelviVik.Revit.RAS.Classes
 {
@@ -18,15 +20,44 @@ namespace MelviVik.Revit.RAS.Classes
             return DocumentInfo.GetAllDocumentsInformation(doc);
         }
 
+        /// <summary>
+        /// A new space at the point on the active plan's level in the phase, with the settings of
+        /// SpacePlacementConfiguration.xml; extractedRoom is the room at the point in any document.
+        /// </summary>
         public static bool InsertSpace(UIApplication uiApp, XYZ point, out Space spaceCreated, out bool spaceWithoutPlacement, out Room extractedRoom,
             bool a, bool b, Phase phase)
         {
-            throw new NotImplementedException("PlaceSpace: SpatialElementPlacementManager.InsertSpace");
+            var doc = uiApp.ActiveUIDocument.Document;
+            spaceCreated = doc.Create.NewSpace(((ViewPlan)uiApp.ActiveUIDocument.ActiveView).GenLevel, phase, new UV(point.X, point.Y));
+            spaceWithoutPlacement = spaceCreated.Location == null;
+            extractedRoom = null;
+            var probe = new XYZ(point.X, point.Y, point.Z + 0.5);
+            foreach (var document in DocumentUtils.GetAllDocuments(doc))
+            {
+                extractedRoom = extractedRoom ?? SpatialElementUtils.GetRoomAtPointWithPhasePriority(probe, document, phase, DocumentUtils.IsDocumentLinked(document, doc));
+            }
+            ApplySettings(spaceCreated, "SpacePlacementConfiguration.xml");
+            return true;
         }
 
+        /// <summary>
+        /// A new room at the point on the active plan's level, with the settings of
+        /// RoomPlacementConfiguration.xml.
+        /// </summary>
         public static bool InsertRoom(UIApplication uiApp, XYZ point, out Room roomCreated, out bool roomWithoutPlacement, bool a, Phase phase)
         {
-            throw new NotImplementedException("PlaceRooms: SpatialElementPlacementManager.InsertRoom");
+            roomCreated = uiApp.ActiveUIDocument.Document.Create.NewRoom(((ViewPlan)uiApp.ActiveUIDocument.ActiveView).GenLevel, new UV(point.X, point.Y));
+            roomWithoutPlacement = roomCreated.Location == null;
+            ApplySettings(roomCreated, "RoomPlacementConfiguration.xml");
+            return true;
+        }
+
+        static void ApplySettings(Element element, string configurationFile)
+        {
+            foreach (var row in PlacementSettings.Load(configurationFile).Rows)
+            {
+                DataReader.SetValue(element.LookupParameter(row.Name), row.Value);
+            }
         }
     }
 }

@@ -1,6 +1,6 @@
-using System;
 using System.Windows.Forms;
 using Autodesk.Revit.UI;
+using MelviVik.Utilities.AppDomainUtils;
 
 namespace MelviVik.Revit.RAS.Forms
 {
@@ -10,10 +10,27 @@ namespace MelviVik.Revit.RAS.Forms
     public class LoadSettingsForm : Form
     {
         public UIApplication uiApp;
+        public CheckBox checkBoxSpaceFromProject = new CheckBox { Name = "checkBoxSpaceFromProject", Text = "Spaces from the project", Dock = DockStyle.Top, AutoSize = true };
+        public CheckBox checkBoxRoomFromProject = new CheckBox { Name = "checkBoxRoomFromProject", Text = "Rooms from the project", Dock = DockStyle.Top, AutoSize = true };
 
         public LoadSettingsForm()
         {
-            throw new NotImplementedException("CommandDataLoadConfigurationn: LoadSettingsForm");
+            Text = Ac.Mui.Localization.GetString("commandDataLoadConfiguration");
+            Width = 300;
+            Height = 150;
+            var settings = Functions.CommonFunctions.GetDataLoadConfigurationSettings() ?? new DataLoadSettings();
+            checkBoxSpaceFromProject.Checked = settings.SpaceFromProject;
+            checkBoxRoomFromProject.Checked = settings.RoomFromProject;
+            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 35, FlowDirection = FlowDirection.RightToLeft };
+            var buttonOK = new Button { Name = "buttonOK", Text = "OK", DialogResult = DialogResult.OK };
+            buttonOK.Click += (s, e) =>
+            {
+                settings.SpaceFromProject = checkBoxSpaceFromProject.Checked;
+                settings.RoomFromProject = checkBoxRoomFromProject.Checked;
+                ApplicationData.SerializeXml(settings, Functions.CommonFunctions.DataLoadSettingsFile);
+            };
+            buttons.Controls.AddRange(new Control[] { new Button { Text = "Cancel", DialogResult = DialogResult.Cancel }, buttonOK });
+            Controls.AddRange(new Control[] { checkBoxRoomFromProject, checkBoxSpaceFromProject, buttons });
         }
     }
 

@@ -23,9 +23,13 @@ namespace MelviVik.Revit.RAS.GlobalParameters
             return new ParameterMappingData();
         }
 
+        /// <summary>
+        /// Whether the library has type files for the current region: it ships both unit
+        /// systems' files, so every region is served.
+        /// </summary>
         public static bool CheckIfCurrentRegionIsSupported()
         {
-            throw new NotImplementedException("PlaceSpace: GlobalParameters.CheckIfCurrentRegionIsSupported");
+            return true;
         }
 
         /// <summary>
