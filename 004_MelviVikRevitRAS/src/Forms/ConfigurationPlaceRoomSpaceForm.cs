@@ -10,9 +10,9 @@ namespace MelviVik.Revit.RAS.Forms
     /// </summary>
     public class ConfigurationPlaceRoomSpaceForm : Form
     {
-        public CheckBox checkBoxGotoViewbyLevel = new CheckBox { Name = "checkBoxGotoViewbyLevel", Text = "Go to the view of the level", Dock = DockStyle.Top };
+        public CheckBox checkBoxGotoViewbyLevel = new CheckBox { Name = "checkBoxGotoViewbyLevel", Text = Ac.Mui.Localization.GetString("checkBoxGotoViewbyLevel"), Dock = DockStyle.Top };
         // Kept hidden by both configuration commands; it has no action of its own.
-        public Button buttonSelectInsertionLimitByElement = new Button { Name = "buttonSelectInsertionLimitByElement", Text = "Upper limit by element" };
+        public Button buttonSelectInsertionLimitByElement = new Button { Name = "buttonSelectInsertionLimitByElement", Text = Ac.Mui.Localization.GetString("buttonSelectInsertionLimitByElement") };
         public DataGridView dataGridView = new DataGridView { Name = "dataGridView", Dock = DockStyle.Fill, AllowUserToAddRows = false, RowHeadersVisible = false };
         public bool HideRows;
         public List<int> RowIndexesForHide;
@@ -24,8 +24,8 @@ namespace MelviVik.Revit.RAS.Forms
             Height = 300;
             var settings = PlacementSettings.Load(configurationFile);
             checkBoxGotoViewbyLevel.Checked = settings.GoToViewByLevel;
-            dataGridView.Columns.Add("Parameter", "Parameter");
-            dataGridView.Columns.Add("Value", "Value");
+            dataGridView.Columns.Add("Parameter", Ac.Mui.Localization.GetString("columnParameter"));
+            dataGridView.Columns.Add("Value", Ac.Mui.Localization.GetString("columnValue"));
             dataGridView.Columns[0].ReadOnly = true;
             foreach (var row in settings.Rows)
             {
@@ -33,7 +33,7 @@ namespace MelviVik.Revit.RAS.Forms
             }
 
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 35, FlowDirection = FlowDirection.RightToLeft };
-            var buttonOK = new Button { Name = "buttonOK", Text = "OK", DialogResult = DialogResult.OK };
+            var buttonOK = new Button { Name = "buttonOK", Text = Ac.Mui.Localization.GetString("buttonOK"), DialogResult = DialogResult.OK };
             buttonOK.Click += (s, e) =>
             {
                 dataGridView.EndEdit();
@@ -44,7 +44,7 @@ namespace MelviVik.Revit.RAS.Forms
                 }
                 ApplicationData.SerializeXml(settings, configurationFile);
             };
-            buttons.Controls.AddRange(new Control[] { new Button { Text = "Cancel", DialogResult = DialogResult.Cancel }, buttonOK, buttonSelectInsertionLimitByElement });
+            buttons.Controls.AddRange(new Control[] { new Button { Text = Ac.Mui.Localization.GetString("buttonCancel"), DialogResult = DialogResult.Cancel }, buttonOK, buttonSelectInsertionLimitByElement });
             Controls.AddRange(new Control[] { dataGridView, checkBoxGotoViewbyLevel, buttons });
             Load += (s, e) =>
             {

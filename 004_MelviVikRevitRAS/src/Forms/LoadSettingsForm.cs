@@ -10,8 +10,8 @@ namespace MelviVik.Revit.RAS.Forms
     public class LoadSettingsForm : Form
     {
         public UIApplication uiApp;
-        public CheckBox checkBoxSpaceFromProject = new CheckBox { Name = "checkBoxSpaceFromProject", Text = "Spaces from the project", Dock = DockStyle.Top, AutoSize = true };
-        public CheckBox checkBoxRoomFromProject = new CheckBox { Name = "checkBoxRoomFromProject", Text = "Rooms from the project", Dock = DockStyle.Top, AutoSize = true };
+        public CheckBox checkBoxSpaceFromProject = new CheckBox { Name = "checkBoxSpaceFromProject", Text = Ac.Mui.Localization.GetString("checkBoxSpaceFromProject"), Dock = DockStyle.Top, AutoSize = true };
+        public CheckBox checkBoxRoomFromProject = new CheckBox { Name = "checkBoxRoomFromProject", Text = Ac.Mui.Localization.GetString("checkBoxRoomFromProject"), Dock = DockStyle.Top, AutoSize = true };
 
         public LoadSettingsForm()
         {
@@ -22,14 +22,14 @@ namespace MelviVik.Revit.RAS.Forms
             checkBoxSpaceFromProject.Checked = settings.SpaceFromProject;
             checkBoxRoomFromProject.Checked = settings.RoomFromProject;
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 35, FlowDirection = FlowDirection.RightToLeft };
-            var buttonOK = new Button { Name = "buttonOK", Text = "OK", DialogResult = DialogResult.OK };
+            var buttonOK = new Button { Name = "buttonOK", Text = Ac.Mui.Localization.GetString("buttonOK"), DialogResult = DialogResult.OK };
             buttonOK.Click += (s, e) =>
             {
                 settings.SpaceFromProject = checkBoxSpaceFromProject.Checked;
                 settings.RoomFromProject = checkBoxRoomFromProject.Checked;
                 ApplicationData.SerializeXml(settings, Functions.CommonFunctions.DataLoadSettingsFile);
             };
-            buttons.Controls.AddRange(new Control[] { new Button { Text = "Cancel", DialogResult = DialogResult.Cancel }, buttonOK });
+            buttons.Controls.AddRange(new Control[] { new Button { Text = Ac.Mui.Localization.GetString("buttonCancel"), DialogResult = DialogResult.Cancel }, buttonOK });
             Controls.AddRange(new Control[] { checkBoxRoomFromProject, checkBoxSpaceFromProject, buttons });
         }
     }

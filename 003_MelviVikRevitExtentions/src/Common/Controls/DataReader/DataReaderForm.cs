@@ -22,8 +22,8 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
         public FormExitCodes ExitCode;
         public TextBox textBoxFile = new TextBox { Name = "textBoxFile", Dock = DockStyle.Top };
         public DataGridView dataGridView = new DataGridView { Name = "dataGridView", Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect };
-        public Button buttonInsert = new Button { Name = "buttonInsert", Text = "Insert" };
-        public Button buttonOK = new Button { Name = "buttonOK", Text = "OK" };
+        public Button buttonInsert = new Button { Name = "buttonInsert", Text = Ac.Mui.Localization.GetString("buttonInsert") };
+        public Button buttonOK = new Button { Name = "buttonOK", Text = Ac.Mui.Localization.GetString("buttonOK") };
 
         protected readonly UIApplication uiApp;
         readonly string initialDirectory;
@@ -70,7 +70,7 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
             Height = 400;
             textBoxFile.ReadOnly = !string.IsNullOrEmpty(file);
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, Height = 35, FlowDirection = FlowDirection.RightToLeft };
-            var buttonCancel = new Button { Name = "buttonCancel", Text = "Cancel", DialogResult = DialogResult.Cancel };
+            var buttonCancel = new Button { Name = "buttonCancel", Text = Ac.Mui.Localization.GetString("buttonCancel"), DialogResult = DialogResult.Cancel };
             buttonOK.DialogResult = DialogResult.OK;
             buttonInsert.Click += (s, e) =>
             {
