@@ -26,10 +26,16 @@ namespace MelviVik.Tests.Placement
             Directory.CreateDirectory(temp);
             // The runner shadow-copies the assemblies; the library is copied beside the tests.
             CurrentComponent.InstalledComponent.LibraryLocation = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Library");
-            Dispose();
+            DeleteSettings();
         }
 
         public void Dispose()
+        {
+            DeleteSettings();
+            Directory.Delete(temp, true);
+        }
+
+        static void DeleteSettings()
         {
             ConfigAppDomain.InitAppDomain("en", "MelviVik.Tests", "RAS", "", "Rooms, Areas and Spaces");
             foreach (var file in new[] { "DataLoadSettings.xml", "SpacePlacementConfiguration.xml", "RoomPlacementConfiguration.xml" })
