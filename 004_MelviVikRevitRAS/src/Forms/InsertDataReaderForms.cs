@@ -80,7 +80,7 @@ namespace MelviVik.Revit.RAS.Forms
                     InsertedSpacesWithoutHvac++;
                     continue;
                 }
-                DataReader.SetValues(space, row);
+                dataReader.SetValues(space, row);
                 CommonFunctions.AssignRoomNameNumberComments(room, space, uiApp.ActiveUIDocument.Document.DisplayUnitSystem);
                 typed++;
             }
@@ -95,7 +95,7 @@ namespace MelviVik.Revit.RAS.Forms
         /// </summary>
         public void SetValuesFromDataGridViewForSpace(Space space)
         {
-            DataReader.SetValues(space, SelectedRow);
+            dataReader.SetValues(space, SelectedRow);
             if (extractedRoom != null)
             {
                 CommonFunctions.AssignRoomNameNumberComments(extractedRoom, space, space.Document.DisplayUnitSystem);
@@ -122,7 +122,7 @@ namespace MelviVik.Revit.RAS.Forms
         /// </summary>
         public void SetValuesFromDataGridViewForRoom(Room room)
         {
-            DataReader.SetValues(room, SelectedRow);
+            dataReader.SetValues(room, SelectedRow);
         }
     }
 }

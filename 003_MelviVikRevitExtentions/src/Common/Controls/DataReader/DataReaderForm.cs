@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.IO;
@@ -7,6 +8,8 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using MelviVik.Global;
+using MelviVik.Revit.Extentions.Utilities;
+using MelviVik.Utilities.AppDomainUtils;
 using Form = System.Windows.Forms.Form;
 
 namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
@@ -18,7 +21,7 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
     {
         public DataReader dataReader = new DataReader();
         public bool DisableButtons;
-        public string SharedParametersGroupName;
+        public string SharedParametersGroupName { get { return dataReader.SharedParametersGroupName; } set { dataReader.SharedParametersGroupName = value; } }
         public FormExitCodes ExitCode;
         public TextBox textBoxFile = new TextBox { Name = "textBoxFile", Dock = DockStyle.Top };
         public DataGridView dataGridView = new DataGridView { Name = "dataGridView", Dock = DockStyle.Fill, ReadOnly = true, AllowUserToAddRows = false, SelectionMode = DataGridViewSelectionMode.FullRowSelect };
@@ -116,8 +119,16 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
     /// </summary>
     public class DataReader
     {
+        static readonly Dictionary<string, ForgeTypeId> ParameterGroups = new Dictionary<string, ForgeTypeId>
+        {
+            ["pg_identity_data"] = GroupTypeId.IdentityData, ["pg_data"] = GroupTypeId.Data, ["pg_text"] = GroupTypeId.Text, ["pg_general"] = GroupTypeId.General,
+            ["pg_mechanical"] = GroupTypeId.Mechanical, ["pg_mechanical_airflow"] = GroupTypeId.MechanicalAirflow, ["pg_mechanical_loads"] = GroupTypeId.MechanicalLoads,
+        };
+
         public DataTable dataTable = new DataTable();
         public string FileName;
+        public string SharedParametersGroupName = ConfigAppDomain.GetComponentName();
+        bool bound;
 
         /// <summary>
         /// Reads a tab-separated file: the first line names the parameters, each further line is a row.
@@ -125,6 +136,7 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
         public void Read(string path)
         {
             FileName = path;
+            bound = false;
             dataTable = new DataTable();
             var lines = File.ReadAllLines(path).Where(l => l.Trim().Length > 0).ToList();
             foreach (var name in lines[0].Split('\t'))
@@ -144,11 +156,9 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
         /// </summary>
         public int WriteToElements(Document doc)
         {
-            var categoryName = Path.GetFileNameWithoutExtension(FileName ?? string.Empty).Split('.').FirstOrDefault(p => p.StartsWith("OST_"));
-            BuiltInCategory category;
-            if (categoryName == null || !Enum.TryParse(categoryName, out category)) return 0;
+            var elements = CategoryElements(doc);
+            if (elements == null) return 0;
             var key = dataTable.Columns[0].ColumnName;
-            var elements = new FilteredElementCollector(doc).OfCategory(category).WhereElementIsNotElementType().ToElements();
             var written = 0;
             foreach (DataRow row in dataTable.Rows)
             {
@@ -161,16 +171,53 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
             return written;
         }
 
+        /// <summary>
+        /// The elements of the category that the file name names (e.g. ".OST_Rooms."); null when it names none.
+        /// </summary>
+        IList<Element> CategoryElements(Document doc)
+        {
+            var categoryName = Path.GetFileNameWithoutExtension(FileName ?? string.Empty).Split('.').FirstOrDefault(p => p.StartsWith("OST_"));
+            BuiltInCategory category;
+            if (categoryName == null || !Enum.TryParse(categoryName, out category)) return null;
+            return new FilteredElementCollector(doc).OfCategory(category).WhereElementIsNotElementType().ToElements();
+        }
+
+        /// <summary>
+        /// Once per file read: the first columns, as many as the file name's "PN_n" says, that no element of
+        /// the file's category has become shared parameters of the group SharedParametersGroupName, bound to
+        /// that category in the file name's parameter group ("pg_..."); number parameters where the column
+        /// holds numbers only, else text.
+        /// </summary>
+        void BindMissingParameters(Document doc)
+        {
+            if (bound) return;
+            var parts = Path.GetFileNameWithoutExtension(FileName ?? string.Empty).Split('.');
+            var elements = CategoryElements(doc);
+            int count;
+            if (elements == null || elements.Count == 0 || !int.TryParse(parts.FirstOrDefault(p => p.StartsWith("PN_"))?.Substring(3), out count)) return;
+            bound = true;
+            ForgeTypeId group;
+            ParameterGroups.TryGetValue(parts.FirstOrDefault(p => p.StartsWith("pg_")) ?? string.Empty, out group);
+            var categories = new CategorySet();
+            categories.Insert(elements[0].Category);
+            var definitions = dataTable.Columns.Cast<DataColumn>().Take(count).Where(c => elements.All(e => e.LookupParameter(c.ColumnName) == null)).ToDictionary(c => c.ColumnName,
+                c => new SharedParameters.Definition(c.ColumnName, dataTable.Rows.Cast<DataRow>().All(r => double.TryParse(r[c] as string, NumberStyles.Float, CultureInfo.InvariantCulture, out _)) ? SpecTypeId.Number : SpecTypeId.String.Text,
+                    categories, group ?? new ForgeTypeId(), true, false));
+            if (definitions.Count > 0) SharedParameters.CreateSharedParametersNew(doc, "SharedParameters.txt", SharedParametersGroupName, definitions, false, true, false, false, false, false);
+        }
+
         static string ValueText(Parameter parameter)
         {
             return parameter == null ? null : parameter.AsString() ?? parameter.AsValueString();
         }
 
         /// <summary>
-        /// Writes the row's non-empty values to the element's writable parameters of the column names.
+        /// Writes the row's non-empty values to the element's writable parameters of the column names,
+        /// after binding the file's missing parameters.
         /// </summary>
-        public static void SetValues(Element element, DataRow row)
+        public void SetValues(Element element, DataRow row)
         {
+            BindMissingParameters(element.Document);
             foreach (DataColumn column in row.Table.Columns)
             {
                 SetValue(element.LookupParameter(column.ColumnName), row[column] as string);
