@@ -12,7 +12,6 @@ namespace Autodesk.Revit.ApplicationServices
         internal readonly List<Document> documents = new List<Document>();
         internal IDictionary<string, string> libraryPaths = new Dictionary<string, string>();
 
-        public DocumentSet Documents => new DocumentSet(documents);
         public string SharedParametersFilename { get; set; } = "";
 
         /// <summary>The shared parameter file, or null when none is set or it does not exist.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the CAD host's document (Autodesk.Revit.DB.Document, DocumentSet) and its creation API
+// Stand-in for the CAD host's document (Autodesk.Revit.DB.Document) and its creation API
 // (Autodesk.Revit.Creation.Document): elements by id, deletion, phases, warnings, rooms, spaces, areas.
 using System.Collections;
 using System.Collections.Generic;
@@ -86,9 +86,6 @@ namespace Autodesk.Revit.DB
         public Space GetSpaceAtPoint(XYZ point) => SpatialElementAt<Space>(point, LastPhase);
         public Space GetSpaceAtPoint(XYZ point, Phase phase) => SpatialElementAt<Space>(point, phase);
 
-        /// <summary>The warnings that committed transactions left in the document.</summary>
-        public IList<FailureMessage> GetWarnings() => state.Warnings.ToList();
-
         internal bool Contains(Element element) => state.Elements.TryGetValue(element.Id.IntegerValue, out var e) && e == element;
 
         internal T AddElement<T>(T element) where T : Element
@@ -104,20 +101,6 @@ namespace Autodesk.Revit.DB
         /// <summary>The placed room, space or area of the phase (any with none) whose region holds the point.</summary>
         internal T SpatialElementAt<T>(XYZ point, Phase phase) where T : SpatialElement =>
             Elements.OfType<T>().FirstOrDefault(s => (phase == null || s.createdPhaseId == phase.Id) && s.IsPointInside(point));
-    }
-
-    public partial class DocumentSet : IEnumerable<Document>
-    {
-        readonly List<Document> _items;
-
-        internal DocumentSet(IEnumerable<Document> items)
-        {
-            _items = items.ToList();
-        }
-
-        public int Size => _items.Count;
-        public IEnumerator<Document> GetEnumerator() => _items.GetEnumerator();
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }
 

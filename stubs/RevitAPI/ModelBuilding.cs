@@ -152,8 +152,6 @@ namespace Autodesk.Revit.UI.Selection
 {
     public partial class Selection
     {
-        internal static readonly object Finish = new object();
-
         /// <summary>How many picks are still queued.</summary>
         public int QueuedPickCount => _doc.picks.Count;
 
@@ -164,8 +162,5 @@ namespace Autodesk.Revit.UI.Selection
         public void QueuePick(Reference reference) => _doc.picks.Enqueue(reference);
 
         public void QueuePoint(XYZ point) => _doc.picks.Enqueue(point);
-
-        /// <summary>Queues the Finish button that ends PickObjects.</summary>
-        public void QueueFinish() => _doc.picks.Enqueue(Finish);
     }
 }

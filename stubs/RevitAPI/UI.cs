@@ -131,12 +131,10 @@ namespace Autodesk.Revit.UI.Selection
         public ICollection<ElementId> GetElementIds() => _doc.selectedIds.Where(id => _doc.GetElement(id) != null).ToList();
         public void SetElementIds(ICollection<ElementId> elementIds) => _doc.selectedIds = elementIds.ToList();
 
-        public Reference PickObject(ObjectType objectType) => PickObject(objectType, null, null);
-        public Reference PickObject(ObjectType objectType, string statusPrompt) => PickObject(objectType, null, statusPrompt);
-        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter) => PickObject(objectType, selectionFilter, null);
+        public Reference PickObject(ObjectType objectType) => PickObject(objectType, null);
 
         /// <summary>The next queued pick that the filter allows; refused picks and points are passed over.</summary>
-        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
+        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter)
         {
             while (true)
             {
@@ -144,27 +142,8 @@ namespace Autodesk.Revit.UI.Selection
             }
         }
 
-        public IList<Reference> PickObjects(ObjectType objectType) => PickObjects(objectType, null, null);
-        public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt) => PickObjects(objectType, null, statusPrompt);
-        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter) => PickObjects(objectType, selectionFilter, null);
-
-        /// <summary>The allowed queued picks up to the next Finish; with no Finish queued it is cancelled.</summary>
-        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
-        {
-            var picked = new List<Reference>();
-            for (var item = Next(); item != Finish; item = Next())
-            {
-                if (item is Reference reference && Allowed(reference, objectType, selectionFilter)) picked.Add(reference);
-            }
-            return picked;
-        }
-
-        public XYZ PickPoint() => PickPoint(ObjectSnapTypes.None, null);
-        public XYZ PickPoint(string statusPrompt) => PickPoint(ObjectSnapTypes.None, statusPrompt);
-        public XYZ PickPoint(ObjectSnapTypes snapSettings) => PickPoint(snapSettings, null);
-
         /// <summary>The next queued point; picks of elements are passed over.</summary>
-        public XYZ PickPoint(ObjectSnapTypes snapSettings, string statusPrompt)
+        public XYZ PickPoint(ObjectSnapTypes snapSettings)
         {
             while (true)
             {
