@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -54,12 +55,13 @@ namespace MelviVik.Tests.Placement
             return (T)found[0];
         }
 
-        /// <summary> Chooses the row of the data-reader dialog and presses Insert. </summary>
-        static Action<Form> Insert(int row)
+        /// <summary> Chooses the row of the data-reader dialog, after sorting it by the column when one is named, and presses Insert. </summary>
+        static Action<Form> Insert(int row, string sortBy = null)
         {
             return f =>
             {
                 var grid = Find<DataGridView>(f, "dataGridView");
+                if (sortBy != null) grid.Sort(grid.Columns[sortBy], ListSortDirection.Ascending);
                 grid.CurrentCell = grid.Rows[row].Cells[0];
                 Find<Button>(f, "buttonInsert").PerformClick();
             };
@@ -119,6 +121,21 @@ namespace MelviVik.Tests.Placement
             Assert.Equal(new[] { 6.0, 6.0 }, spaces.Select(Supply));
             Assert.Equal(300, spaces[0].Area, 6);
             Assert.Equal("Meeting space", spaces[1].LookupParameter("Comments").AsString());
+        }
+
+        [Fact]
+        public void PlaceSpace_FromATypeGridSortedByNamePlacesTheChosenType()
+        {
+            model.Selection.QueuePoint(new XYZ(30, 7, 0));
+
+            using (new Dialogs(Insert(0, "Name"), Click("buttonOK")))
+            {
+                Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "PlaceSpace"));
+            }
+
+            var space = All<Space>().Single();
+            Assert.Equal("Corridor", space.get_Parameter(BuiltInParameter.ROOM_NAME).AsString());
+            Assert.Equal(1.0, Supply(space));
         }
 
         [Theory]

@@ -78,7 +78,7 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
             buttonInsert.Click += (s, e) =>
             {
                 if (dataGridView.CurrentRow == null) return;
-                SelectedRow = dataReader.dataTable.Rows[dataGridView.CurrentRow.Index];
+                SelectedRow = (DataRow)dataGridView.CurrentRow.Tag;
                 ExitCode = FormExitCodes.Modify2;
                 DialogResult = DialogResult.Yes;
             };
@@ -109,7 +109,7 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
             }
             foreach (DataRow row in dataReader.dataTable.Rows)
             {
-                dataGridView.Rows.Add(row.ItemArray);
+                dataGridView.Rows[dataGridView.Rows.Add(row.ItemArray)].Tag = row;
             }
         }
     }
