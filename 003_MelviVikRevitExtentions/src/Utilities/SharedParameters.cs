@@ -38,8 +38,8 @@ namespace MelviVik.Revit.Extentions.Utilities
         /// <summary>
         /// Adds the definitions that the group of the application's shared parameter file lacks
         /// (a name found in any group is taken from there) and, with bind, binds each to the
-        /// instances of its categories in its parameter group. A bound one is bound again with the
-        /// new categories only with reInsert. With no shared parameter file set, an empty
+        /// instances of its categories in its parameter group. With reInsert, a bound one keeps its
+        /// categories and group and is bound to its new categories as well. With no shared parameter file set, an empty
         /// sharedParametersFile is made in the product's data folder and set. Every definition is
         /// bound to instances; IsInstance and the flags c to f are not read.
         /// </summary>
@@ -64,7 +64,9 @@ namespace MelviVik.Revit.Extentions.Utilities
                     var binding = new InstanceBinding(definition.Categories);
                     if (!doc.ParameterBindings.Insert(external, binding, definition.ParameterGroup) && reInsert)
                     {
-                        doc.ParameterBindings.ReInsert(external, binding, definition.ParameterGroup);
+                        var bound = (ElementBinding)doc.ParameterBindings.get_Item(external);
+                        foreach (var category in definition.Categories) bound.Categories.Insert(category);
+                        doc.ParameterBindings.ReInsert(external, bound);
                     }
                 }
             }

@@ -76,6 +76,30 @@ namespace MelviVik.Tests.Placement
         }
 
         [Fact]
+        public void PlaceRooms_AfterSpacesBindsTheirSharedColumnToRoomsToo()
+        {
+            Action<Form> insertToilet = Click("buttonInsert", f =>
+            {
+                var grid = (DataGridView)f.Controls.Find("dataGridView", true).Single();
+                grid.CurrentCell = grid.Rows[3].Cells[0];
+            });
+
+            using (new Dialogs(insertToilet, Click("buttonOK", f => { }), insertToilet, Click("buttonOK", f => { }), DialogResult.OK))
+            {
+                model.Selection.QueuePoint(new XYZ(10, 7, 0));
+                Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "PlaceSpace"));
+                model.Selection.QueuePoint(new XYZ(30, 7, 0));
+                Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "PlaceRooms"));
+                Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "AutomaticalyPlaceSpace"));
+            }
+
+            var elements = new FilteredElementCollector(model.Doc).OfClass(typeof(SpatialElement)).ToElements();
+            Assert.Equal(new[] { "WC", "WC" }, new Element[] { elements.OfType<Space>().First(), elements.OfType<Room>().Single() }.Select(e => e.LookupParameter("HVAC Id")?.AsString()));
+            var automatic = elements.OfType<Space>().Single(s => s.Location is LocationPoint point && point.Point.X > 20);
+            Assert.Equal(2.0, automatic.get_Parameter(BuiltInParameter.ROOM_DESIGN_EXHAUST_AIRFLOW_PARAM).AsDouble());
+        }
+
+        [Fact]
         public void ReadDataFile_BindsOnlyTheNumberedColumnsAndNumbersAsNumbers()
         {
             var space = model.Add(d => d.Create.NewSpace(model.Level1, new UV(10, 7)));

@@ -185,8 +185,8 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
         /// <summary>
         /// Once per file read: the first columns, as many as the file name's "PN_n" says, that no element of
         /// the file's category has become shared parameters of the group SharedParametersGroupName, bound to
-        /// that category in the file name's parameter group ("pg_..."); number parameters where the column
-        /// holds numbers only, else text.
+        /// that category in the file name's parameter group ("pg_..."), a column bound to other categories
+        /// already keeping them; number parameters where the column holds numbers only, else text.
         /// </summary>
         void BindMissingParameters(Document doc)
         {
@@ -203,7 +203,7 @@ namespace MelviVik.Revit.Extentions.Common.Controls.DataReader
             var definitions = dataTable.Columns.Cast<DataColumn>().Take(count).Where(c => elements.All(e => e.LookupParameter(c.ColumnName) == null)).ToDictionary(c => c.ColumnName,
                 c => new SharedParameters.Definition(c.ColumnName, dataTable.Rows.Cast<DataRow>().All(r => double.TryParse(r[c] as string, NumberStyles.Float, CultureInfo.InvariantCulture, out _)) ? SpecTypeId.Number : SpecTypeId.String.Text,
                     categories, group ?? new ForgeTypeId(), true, false));
-            if (definitions.Count > 0) SharedParameters.CreateSharedParametersNew(doc, "SharedParameters.txt", SharedParametersGroupName, definitions, false, true, false, false, false, false);
+            if (definitions.Count > 0) SharedParameters.CreateSharedParametersNew(doc, "SharedParameters.txt", SharedParametersGroupName, definitions, true, true, false, false, false, false);
         }
 
         static string ValueText(Parameter parameter)
