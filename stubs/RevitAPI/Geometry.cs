@@ -79,6 +79,14 @@ namespace Autodesk.Revit.DB
 
         /// <summary>The point at a parameter: 0..1 when normalized, else 0..Length.</summary>
         public abstract XYZ Evaluate(double parameter, bool normalized);
+
+        /// <summary>The shortest distance from the point to the curve (the stand-in's curves are straight).</summary>
+        public double Distance(XYZ point)
+        {
+            XYZ a = GetEndPoint(0), b = GetEndPoint(1), ab = b - a;
+            var t = System.Math.Max(0, System.Math.Min(1, (point - a).DotProduct(ab) / ab.DotProduct(ab)));
+            return point.DistanceTo(a + ab * t);
+        }
     }
 
     /// <summary>A straight bounded line.</summary>
