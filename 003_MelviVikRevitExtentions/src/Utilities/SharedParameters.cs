@@ -39,9 +39,9 @@ namespace MelviVik.Revit.Extentions.Utilities
         /// Adds the definitions that the group of the application's shared parameter file lacks
         /// (a name found in any group is taken from there) and, with bind, binds each to the
         /// instances of its categories in its parameter group. With reInsert, a bound one keeps its
-        /// categories and group and is bound to its new categories as well. With no shared parameter file set, an empty
-        /// sharedParametersFile is made in the product's data folder and set. Every definition is
-        /// bound to instances; IsInstance and the flags c to f are not read.
+        /// categories and group and is bound to its new categories as well. With no shared parameter
+        /// file set, an empty sharedParametersFile is made in the product's data folder and set. Every
+        /// definition is bound to instances; IsInstance and the flags c to f are not read.
         /// </summary>
         public static void CreateSharedParametersNew(Document doc, string sharedParametersFile, string groupName, Dictionary<string, Definition> definitions,
             bool reInsert, bool bind, bool c, bool d, bool e, bool f)

@@ -46,6 +46,13 @@ namespace MelviVik.Tests.Placement
             };
         }
 
+        /// <summary> Chooses the fourth type of the data-reader dialog (Toilet, "WC") and presses Insert. </summary>
+        static readonly Action<Form> InsertToilet = Click("buttonInsert", f =>
+        {
+            var grid = (DataGridView)f.Controls.Find("dataGridView", true).Single();
+            grid.CurrentCell = grid.Rows[3].Cells[0];
+        });
+
         string[] SharedFile()
         {
             return File.ReadAllLines(model.Doc.Application.SharedParametersFilename);
@@ -57,11 +64,7 @@ namespace MelviVik.Tests.Placement
             var existing = model.Add(d => d.Create.NewRoom(model.Level1, new UV(10, 7)));
             model.Selection.QueuePoint(new XYZ(30, 7, 0));
 
-            using (new Dialogs(Click("buttonInsert", f =>
-            {
-                var grid = (DataGridView)f.Controls.Find("dataGridView", true).Single();
-                grid.CurrentCell = grid.Rows[3].Cells[0];
-            }), Click("buttonOK", f => { })))
+            using (new Dialogs(InsertToilet, Click("buttonOK", f => { })))
             {
                 Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "PlaceRooms"));
             }
@@ -78,13 +81,7 @@ namespace MelviVik.Tests.Placement
         [Fact]
         public void PlaceRooms_AfterSpacesBindsTheirSharedColumnToRoomsToo()
         {
-            Action<Form> insertToilet = Click("buttonInsert", f =>
-            {
-                var grid = (DataGridView)f.Controls.Find("dataGridView", true).Single();
-                grid.CurrentCell = grid.Rows[3].Cells[0];
-            });
-
-            using (new Dialogs(insertToilet, Click("buttonOK", f => { }), insertToilet, Click("buttonOK", f => { }), DialogResult.OK))
+            using (new Dialogs(InsertToilet, Click("buttonOK", f => { }), InsertToilet, Click("buttonOK", f => { }), DialogResult.OK))
             {
                 model.Selection.QueuePoint(new XYZ(10, 7, 0));
                 Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, "PlaceSpace"));
