@@ -1125,8 +1125,8 @@ namespace MelviVik.Revit.RAS.Core
 
         /// <summary>
         /// Revit does not allow the active view to change while a transaction is open, so the outer
-        /// transaction is committed first. It is started again only when its status reads
-        /// RolledBack.
+        /// transaction is committed first. It is started again once it is no longer open, committed
+        /// or rolled back.
         /// </summary>
         void SetViewForSpaceInsertion(Level insertionLevel)
         {
@@ -1144,7 +1144,7 @@ namespace MelviVik.Revit.RAS.Core
             {
             }
 
-            if (_transaction.GetStatus() == TransactionStatus.RolledBack)
+            if (_transaction.GetStatus() != TransactionStatus.Started)
             {
                 _transaction.Start(CurrentPackage.Package.DisplayName);
             }
@@ -1719,7 +1719,7 @@ namespace MelviVik.Revit.RAS.Core
 
                                             }
 
-                                            if (_transaction.GetStatus() == TransactionStatus.RolledBack)
+                                            if (_transaction.GetStatus() != TransactionStatus.Started)
                                             {
                                                 _transaction.Start(CurrentPackage.Package.DisplayName);
                                             }
@@ -2156,7 +2156,7 @@ namespace MelviVik.Revit.RAS.Core
 
                                             }
 
-                                            if (_transaction.GetStatus() == TransactionStatus.RolledBack)
+                                            if (_transaction.GetStatus() != TransactionStatus.Started)
                                             {
                                                 _transaction.Start(CurrentPackage.Package.DisplayName);
                                             }

@@ -168,6 +168,26 @@ namespace MelviVik.Tests.Placement
             Assert.Empty(All<Space>());
         }
 
+        /// <summary> The switch to the floor plan commits the command's transaction, which must start again for the next point. </summary>
+        [Theory]
+        [InlineData("PlaceSpace")]
+        [InlineData("PlaceRooms")]
+        public void Place_InAnAreaPlanSwitchesToTheLevelsFloorPlanAndGoesOnPlacing(string command)
+        {
+            model.UiApp.ActiveUIDocument.ActiveView = model.AreaPlan1;
+            model.Selection.QueuePoint(new XYZ(10, 7, 0));
+            model.Selection.QueuePoint(new XYZ(30, 7, 0));
+
+            using (var dialogs = new Dialogs(Insert(0), Click("buttonOK")))
+            {
+                Assert.Equal(Result.Succeeded, CoreRunner.Run(model.UiApp, command));
+                Assert.Equal(2, dialogs.Shown.Count);
+            }
+
+            Assert.Same(model.FloorPlan1, model.UiApp.ActiveUIDocument.ActiveView);
+            Assert.Equal(new[] { 300.0, 300.0 }, All<SpatialElement>().Select(e => e.Area));
+        }
+
         [Fact]
         public void PlaceRooms_PlacesRoomsOfTheChosenType()
         {
