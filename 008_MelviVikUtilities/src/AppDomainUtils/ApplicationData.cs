@@ -720,8 +720,8 @@ namespace MelviVik.Utilities.AppDomainUtils
         /// <returns> returns an object of class oSerializationClass </returns>
         public static object DeserializeXml(Type oSerializationClass, string sFileName, bool catchExceptions)
         {
-            // Every exception, including one thrown while deserializing, gives null, the same
-            // result as a missing file.
+            // With catchExceptions, every exception, including one thrown while deserializing,
+            // gives null, the same result as a missing file; without it, the exception is thrown.
             try
             {
                 var fileName = GetFileName(sFileName, false);
@@ -730,6 +730,7 @@ namespace MelviVik.Utilities.AppDomainUtils
             }
             catch (Exception)
             {
+                if (!catchExceptions) throw;
                 return null;
             }
         }
@@ -762,8 +763,9 @@ namespace MelviVik.Utilities.AppDomainUtils
         /// Rename file into AppData/Roaming/[product]/[subproduct]/file.ext
         /// pathOld - путь к старому файлу
         /// pathNew - путь к новому файлу
+        /// Returns whether the file was renamed.
         /// </summary>
-        public static void RenameFile(string pathOld, string pathNew)
+        public static bool RenameFile(string pathOld, string pathNew)
         {
             try
             {
@@ -771,13 +773,15 @@ namespace MelviVik.Utilities.AppDomainUtils
                 // File.Copy, which does not overwrite, finds the name free.
                 var oldFile = GetFileName(pathOld, false);
                 var newFile = GetFileName(pathNew, true);
-                // Copy then delete instead of a move, so the original stays if the copy fails. All
-                // exceptions are swallowed, and the caller gets no signal of failure.
+                // Copy then delete instead of a move, so the original stays if the copy fails. Any
+                // exception gives false.
                 File.Copy(oldFile, newFile);
                 File.Delete(oldFile);
+                return true;
             }
             catch (Exception)
             {
+                return false;
             }
         }
 
