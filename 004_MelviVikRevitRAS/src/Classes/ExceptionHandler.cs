@@ -16,13 +16,12 @@ namespace MelviVik.Revit.RAS.Classes
         }
 
         /// <summary>
-        /// Only UnauthorizedAccessException is shown to the user; every other exception type is
-        /// dropped here without any message.
+        /// Every unhandled exception is shown to the user.
         /// </summary>
         private static void HandleUnhandledException(object o)
         {
             Exception ex = o as Exception;
-            if (ex is System.UnauthorizedAccessException)
+            if (o != null)
             {
                 string message = "";
 

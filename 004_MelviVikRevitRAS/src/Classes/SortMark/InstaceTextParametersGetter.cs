@@ -26,7 +26,7 @@ namespace MelviVik.Revit.RAS.Classes.SortMark
 
 		/// <summary>
 		/// Returns the chosen parameter name, or an empty string when the dialog is cancelled, the
-		/// new name is empty or reading the row fails.
+		/// new name is empty or reading the row or creating the parameter fails (the error is shown).
 		/// </summary>
 		public static string GetTextParameter(Document doc, Category category)
 		{
@@ -99,8 +99,9 @@ namespace MelviVik.Revit.RAS.Classes.SortMark
 						}
 					}
 
-					catch
+					catch (Exception ex)
 					{
+						MessageBox.Show(ex.Message, Localization.GetString("messageBoxCaptionError"), MessageBoxButtons.OK, MessageBoxIcon.Error);
 					}
 				}
 			}
