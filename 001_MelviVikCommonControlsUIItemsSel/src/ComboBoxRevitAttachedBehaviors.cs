@@ -19,12 +19,18 @@ namespace MelviVik.CommonControls.UI.ItemsSelection
 
             if (target != null && e.NewValue is ICommand)
             {
-                // Each change to a non-null command adds another Loaded handler and none is ever
-                // removed, so the command runs on every Loaded event, which can fire more than
-                // once. It receives the element itself as the parameter.
-                target.Loaded += (o, args) => (e.NewValue as ICommand).Execute(depObj);
+                // One Loaded handler per element runs the command set last, on every Loaded
+                // event, which can fire more than once. It receives the element itself as the
+                // parameter.
+                target.Loaded -= OnLoaded;
+                target.Loaded += OnLoaded;
             }
         }   
+
+        static void OnLoaded(object sender, RoutedEventArgs args)
+        {
+            GetLoadedCommand((DependencyObject)sender)?.Execute(sender);
+        }
 
         public static ICommand GetLoadedCommand(DependencyObject depObj)
         {
