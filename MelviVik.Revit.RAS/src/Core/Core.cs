@@ -94,7 +94,7 @@ namespace MelviVik.Revit.RAS.Core
                         List<Element> elementsSelected = MelviVik.ElementUtils.SelectionUtils.GetSelectionElements(uiApp.ActiveUIDocument);
                         List<Document> allDocuments = DocumentUtils.GetAllDocuments(doc);
                         Element elementContainer = null;
-                        Reference rr = null;
+                        Reference reference = null;
                         bool pickElement = true;
                         // A pre-selection is used only when it is exactly one valid element. Any
                         // other selection is cleared and the user is asked to pick.
@@ -151,7 +151,7 @@ namespace MelviVik.Revit.RAS.Core
                                 }
                                 if (!bic.HasValue)
                                 {
-                                    rr = uidoc.Selection.PickObject(ObjectType.Element,
+                                    reference = uidoc.Selection.PickObject(ObjectType.Element,
                                         roomSpaceSelectionFilter);
                                 }
                                 else
@@ -159,22 +159,22 @@ namespace MelviVik.Revit.RAS.Core
                                     switch (bic.Value)
                                     {
                                         case BuiltInCategory.OST_MEPSpaces:
-                                            rr = uidoc.Selection.PickObject(ObjectType.Element,
+                                            reference = uidoc.Selection.PickObject(ObjectType.Element,
                                                     new SpaceSelectionFilter()); break;
 
                                         case BuiltInCategory.OST_Rooms:
-                                            rr = uidoc.Selection.PickObject(ObjectType.Element,
+                                            reference = uidoc.Selection.PickObject(ObjectType.Element,
                                                     new RoomSelectionFilter()); break;
 
                                         default:
-                                            rr = uidoc.Selection.PickObject(ObjectType.Element,
+                                            reference = uidoc.Selection.PickObject(ObjectType.Element,
                                                 roomSpaceSelectionFilter); break;
                                     }
                                 }
 
                                 // An invalid pick has already shown a message in
                                 // CheckForValidElement, and the loop asks again.
-                                elementContainer = doc.GetElement(rr);
+                                elementContainer = doc.GetElement(reference);
                                 if (CheckForValidElement(elementContainer, bic) == true)
                                 {
                                     break;
@@ -274,9 +274,9 @@ namespace MelviVik.Revit.RAS.Core
             {
                 if (illegalSelectedElement == true)
                 {
-                    Reference rr = null;
+                    Reference reference = null;
 
-                    var r = new SpaceSelectionFilter();
+                    var spaceSelectionFilter = new SpaceSelectionFilter();
 
                     var confirmMessage = Localization.GetString("messageSelectSpace");
                     var result = System.Windows.Forms.MessageBox.Show(confirmMessage, ConfigAppDomain.GetComponentName()
@@ -290,12 +290,12 @@ namespace MelviVik.Revit.RAS.Core
                     {
                         SelectionUtils.ClearSelection(uiApp.ActiveUIDocument);
 
-                        rr = uiApp.ActiveUIDocument.Selection.PickObject(ObjectType.Element, r);
+                        reference = uiApp.ActiveUIDocument.Selection.PickObject(ObjectType.Element, spaceSelectionFilter);
 
-                        Element e1 = doc.GetElement(rr);
-                        if (e1 != null)
+                        Element pickedElement = doc.GetElement(reference);
+                        if (pickedElement != null)
                         {
-                            selectedSpacesCollection.Add(e1 as Space);
+                            selectedSpacesCollection.Add(pickedElement as Space);
                             illegalSelectedElement = false;
                         }
                     }
@@ -310,7 +310,7 @@ namespace MelviVik.Revit.RAS.Core
                     // A space with no upper limit, or whose upper limit is its own level, has no
                     // height span to divide, so it is dropped.
                     if (selectedSpacesCollection[i].UpperLimit == null || ((selectedSpacesCollection[i].UpperLimit != null)
-                        && ((Element)selectedSpacesCollection[i].UpperLimit).Id.IntegerValue == ((Element)selectedSpacesCollection[i]).LevelId.IntegerValue))
+                        && selectedSpacesCollection[i].UpperLimit.Id.IntegerValue == selectedSpacesCollection[i].LevelId.IntegerValue))
                     {
                         selectedSpacesCollection.RemoveAt(i);
                         // Setting i to -1 restarts the scan at index 0 after each removal. For
@@ -514,7 +514,7 @@ namespace MelviVik.Revit.RAS.Core
             {
                 if (form.ExitCode == MelviVik.Global.FormExitCodes.PickElement)
                 {
-                    var selectedElements = SelectionUtils.PickOne(uiApp.ActiveUIDocument);
+                    SelectionUtils.PickOne(uiApp.ActiveUIDocument);
                     form.ExitCode = MelviVik.Global.FormExitCodes.OK;
                     form.ShowDialog();
                 }
@@ -676,7 +676,7 @@ namespace MelviVik.Revit.RAS.Core
             {
                 if (form.ExitCode == MelviVik.Global.FormExitCodes.PickElement)
                 {
-                    var selectedElements = SelectionUtils.PickOne(uiApp.ActiveUIDocument);
+                    SelectionUtils.PickOne(uiApp.ActiveUIDocument);
                     form.ExitCode = MelviVik.Global.FormExitCodes.OK;
                     form.ShowDialog();
                 }
@@ -699,10 +699,8 @@ namespace MelviVik.Revit.RAS.Core
         /// </summary>
         Result AutomaticalyPlaceSpace()
         {
-            var activView = uiApp.ActiveUIDocument.ActiveView;
             var doc = uiApp.ActiveUIDocument.Document;
             var uidoc = new UIDocument(doc);
-            var documentsCollection = DocumentUtils.GetAllDocuments(doc);
             if (uidoc != null)
             {
                 var invokeConfigurationAtEnd = true;
@@ -728,39 +726,39 @@ namespace MelviVik.Revit.RAS.Core
                     roomsDictionary != null && roomsDictionary.Count > 0)
                 {
                     var initialDirectory = string.Empty;
-                    var fileVariable = string.Empty;
+                    var initialFile = string.Empty;
                     if (CommonFunctions.GetInitialDirectoryAndFile(
                         uiApp.ActiveUIDocument.Document.DisplayUnitSystem
                         , "Space_Types.PN_14.pg_mechanical_loads.OST_MEPSpaces.txt", "Space_Types", "Space Types",
-                        ref initialDirectory, ref fileVariable, true))
+                        ref initialDirectory, ref initialFile, true))
                     {
-                        var InsertSpacesDataReaderForm1 = new InsertSpacesDataReaderForm(uiApp, ConfigAppDomain.GetComponentName(), initialDirectory, fileVariable, Localization.GetString("commandSpacePlacementConfiguration"), "SpacePlacementConfiguration.xml", true, true);
+                        var insertSpacesForm = new InsertSpacesDataReaderForm(uiApp, ConfigAppDomain.GetComponentName(), initialDirectory, initialFile, Localization.GetString("commandSpacePlacementConfiguration"), "SpacePlacementConfiguration.xml", true, true);
 
                         var tempCompanyName = ConfigAppDomain.GetComponentName();
                         if (string.IsNullOrEmpty(tempCompanyName))
                         {
                             tempCompanyName = CurrentComponent.Component.DisplayName;
                         }
-                        InsertSpacesDataReaderForm1.parameterMappingData = parametersMappingData;
-                        InsertSpacesDataReaderForm1.SharedParametersGroupName = tempCompanyName;
-                        InsertSpacesDataReaderForm1.DisableButtons = true;
-                        InsertSpacesDataReaderForm1.InvokeDataTableInitializationForInitialFileInDataReader();
+                        insertSpacesForm.parameterMappingData = parametersMappingData;
+                        insertSpacesForm.SharedParametersGroupName = tempCompanyName;
+                        insertSpacesForm.DisableButtons = true;
+                        insertSpacesForm.InvokeDataTableInitializationForInitialFileInDataReader();
 
-                        string hvacParameterName1 = RoomSpaceGlobalParameters.parameterName_HVACId;
+                        string hvacParameterName = RoomSpaceGlobalParameters.parameterName_HVACId;
                         if (parametersMappingData != null && parametersMappingData.ContainsByToolTipName(RoomSpaceGlobalParameters.parameterName_HVACId) == true)
                         {
-                            hvacParameterName1 = parametersMappingData.GetParameterMapedDataByToolTipName(RoomSpaceGlobalParameters.parameterName_HVACId).Name;
+                            hvacParameterName = parametersMappingData.GetParameterMapedDataByToolTipName(RoomSpaceGlobalParameters.parameterName_HVACId).Name;
                         }
                         // A type file without the HVAC id column cannot be matched to rooms, so
                         // placement falls back to project data.
-                        if (InsertSpacesDataReaderForm1.dataReader.dataTable.Columns.Contains(hvacParameterName1) == false)
+                        if (insertSpacesForm.dataReader.dataTable.Columns.Contains(hvacParameterName) == false)
                         {
                             return PlaceSpaceByProject(allDocumentsInfoCollection);
                         }
 
-                        InsertSpacesDataReaderForm1.AutomaticalyPlaceSpaces(true);
+                        insertSpacesForm.AutomaticalyPlaceSpaces(true);
 
-                        if (InsertSpacesDataReaderForm1.confirmInsertion)
+                        if (insertSpacesForm.confirmInsertion)
                         {
                             return Result.Succeeded;
                         }
@@ -895,10 +893,8 @@ namespace MelviVik.Revit.RAS.Core
         Result PlaceSpaceBySelectedRoom()
         {
             var parametersMappingData = GlobalParameters.GlobalParameters.GetParameterMappingData(uiApp.ActiveUIDocument.Document.DisplayUnitSystem);
-            var activView = uiApp.ActiveUIDocument.ActiveView;
             var doc = uiApp.ActiveUIDocument.Document;
             var uidoc = new UIDocument(doc);
-            var documentsCollection = DocumentUtils.GetAllDocuments(doc);
             if (uidoc != null)
             {
                 var selectedRoomsCollection = new List<Element>();
@@ -921,9 +917,9 @@ namespace MelviVik.Revit.RAS.Core
                         {
                             try
                             {
-                                Reference rr = uidoc.Selection.PickObject(ObjectType.Element);
+                                Reference reference = uidoc.Selection.PickObject(ObjectType.Element);
 
-                                Element roomElement = doc.GetElement(rr);
+                                Element roomElement = doc.GetElement(reference);
                                 if (CheckIfElementIsRoom(roomElement) == false)
                                 {
                                     // A pick that is not a room has already shown a message, and
@@ -990,13 +986,13 @@ namespace MelviVik.Revit.RAS.Core
                     roomsDictionary != null && roomsDictionary.Count > 0)
                 {
                     var initialDirectory = string.Empty;
-                    var fileVariable = string.Empty;
+                    var initialFile = string.Empty;
                     if (CommonFunctions.GetInitialDirectoryAndFile(
                         uiApp.ActiveUIDocument.Document.DisplayUnitSystem
                         , "Space_Types.PN_14.pg_mechanical_loads.OST_MEPSpaces.txt", "Space_Types", "Space Types",
-                        ref initialDirectory, ref fileVariable, true))
+                        ref initialDirectory, ref initialFile, true))
                     {
-                        var form = new InsertSpacesDataReaderForm(uiApp, Localization.GetString("commandPlaceSpace"), initialDirectory, fileVariable, Localization.GetString("commandSpacePlacementConfiguration"), "SpacePlacementConfiguration.xml", true, true);
+                        var form = new InsertSpacesDataReaderForm(uiApp, Localization.GetString("commandPlaceSpace"), initialDirectory, initialFile, Localization.GetString("commandSpacePlacementConfiguration"), "SpacePlacementConfiguration.xml", true, true);
                         form.DisableButtons = true;
                         form.parameterMappingData = parametersMappingData;
                         var tempCompanyName = ConfigAppDomain.GetComponentName();
@@ -1007,12 +1003,12 @@ namespace MelviVik.Revit.RAS.Core
                         form.SharedParametersGroupName = tempCompanyName;
                         form.InvokeDataTableInitializationForInitialFileInDataReader();
 
-                        string hvacParameterName1 = RoomSpaceGlobalParameters.parameterName_HVACId;
+                        string hvacParameterName = RoomSpaceGlobalParameters.parameterName_HVACId;
                         if (parametersMappingData != null && parametersMappingData.ContainsByToolTipName(RoomSpaceGlobalParameters.parameterName_HVACId) == true)
                         {
-                            hvacParameterName1 = parametersMappingData.GetParameterMapedDataByToolTipName(RoomSpaceGlobalParameters.parameterName_HVACId).Name;
+                            hvacParameterName = parametersMappingData.GetParameterMapedDataByToolTipName(RoomSpaceGlobalParameters.parameterName_HVACId).Name;
                         }
-                        if (form.dataReader.dataTable.Columns.Contains(hvacParameterName1) == false)
+                        if (form.dataReader.dataTable.Columns.Contains(hvacParameterName) == false)
                         {
                             return PlaceSpaceFromProject(selectedRoomsCollection);
                         }
@@ -1021,14 +1017,14 @@ namespace MelviVik.Revit.RAS.Core
                         // room.
                         var insertedSpacesCount = form.InsertSpacesBySelectedRooms(ref linkedFileFoundWithoutBoundaryElements) + form.InsertedSpacesWithoutHvac;
 
-                        var miss = string.Format(Localization.GetString("messageInsertedSpacesBySelectedRooms"), selectedRoomsCollection.Count.ToString(), insertedSpacesCount.ToString());
+                        var message = string.Format(Localization.GetString("messageInsertedSpacesBySelectedRooms"), selectedRoomsCollection.Count.ToString(), insertedSpacesCount.ToString());
 
                         if (linkedFileFoundWithoutBoundaryElements)
                         {
-                            miss += "\n" + Localization.GetString("messagePleaseCheckYourLinkedDocumentProperties");
+                            message += "\n" + Localization.GetString("messagePleaseCheckYourLinkedDocumentProperties");
                         }
 
-                        if (System.Windows.Forms.MessageBox.Show(miss, ConfigAppDomain.GetComponentName(), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.OK)
+                        if (System.Windows.Forms.MessageBox.Show(message, ConfigAppDomain.GetComponentName(), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.OK)
                         {
                             return Result.Succeeded;
                         }
@@ -1159,13 +1155,12 @@ namespace MelviVik.Revit.RAS.Core
             var modified = false;
             try
             {
-                var activView = uiApp.ActiveUIDocument.ActiveView;
                 var doc = uiApp.ActiveUIDocument.Document;
                 var uidoc = new UIDocument(doc);
 
                 Element selectedElementStart = null;
                 Element selectedElementToMatch = null;
-                Reference rr = null;
+                Reference reference = null;
 
                 var selectedElements = SelectionUtils.GetSelectionElements(uiApp.ActiveUIDocument);
 
@@ -1219,7 +1214,7 @@ namespace MelviVik.Revit.RAS.Core
 
                         if (!bic.HasValue)
                         {
-                            rr = uidoc.Selection.PickObject(ObjectType.Element,
+                            reference = uidoc.Selection.PickObject(ObjectType.Element,
                                 roomSpaceSelectionFilter);
                         }
                         else
@@ -1227,19 +1222,19 @@ namespace MelviVik.Revit.RAS.Core
                             switch (bic.Value)
                             {
                                 case BuiltInCategory.OST_MEPSpaces:
-                                    rr = uidoc.Selection.PickObject(ObjectType.Element,
+                                    reference = uidoc.Selection.PickObject(ObjectType.Element,
                                             new SpaceSelectionFilter()); break;
 
                                 case BuiltInCategory.OST_Rooms:
-                                    rr = uidoc.Selection.PickObject(ObjectType.Element,
+                                    reference = uidoc.Selection.PickObject(ObjectType.Element,
                                             new RoomSelectionFilter()); break;
 
                                 default:
-                                    rr = uidoc.Selection.PickObject(ObjectType.Element,
+                                    reference = uidoc.Selection.PickObject(ObjectType.Element,
                                         roomSpaceSelectionFilter); break;
                             }
                         }
-                        selectedElementStart = doc.GetElement(rr);
+                        selectedElementStart = doc.GetElement(reference);
 
                         if (CheckForValidElement(selectedElementStart, bic) != true)
                         {
@@ -1257,8 +1252,8 @@ namespace MelviVik.Revit.RAS.Core
 
                     while (true)
                     {
-                        rr = uidoc.Selection.PickObject(ObjectType.Element, roomSpaceSelectionFilter);
-                        selectedElementToMatch = doc.GetElement(rr);
+                        reference = uidoc.Selection.PickObject(ObjectType.Element, roomSpaceSelectionFilter);
+                        selectedElementToMatch = doc.GetElement(reference);
 
                         if (CheckForValidElement(selectedElementToMatch, bic) == true)
                         {
@@ -1466,21 +1461,21 @@ namespace MelviVik.Revit.RAS.Core
                 var allCategories = ElementUtils.CategoryUtils.ChooseCategory(uiApp);
                 if (allCategories != null && allCategories.Count > 0 && _categoryIds != null && _categoryIds.Count > 0)
                 {
-                    var allCategoriesVariable = new Dictionary<string, Category>();
+                    var allowedCategories = new Dictionary<string, Category>();
 
                     foreach (KeyValuePair<string, Category> keyValuePair in allCategories)
                     {
                         if (keyValuePair.Value != null && keyValuePair.Value.Id != null && _categoryIds.Contains(keyValuePair.Value.Id.IntegerValue) == true)
                         {
-                            allCategoriesVariable.Add(keyValuePair.Key, keyValuePair.Value);
+                            allowedCategories.Add(keyValuePair.Key, keyValuePair.Value);
                         }
                     }
                     // When none of the allowed categories are offered, the missing ones are listed
                     // and the category list is emptied, which ends with Failed.
-                    if (allCategoriesVariable != null && allCategoriesVariable.Count > 0)
+                    if (allowedCategories != null && allowedCategories.Count > 0)
                     {
                         allCategories.Clear();
-                        allCategories = allCategoriesVariable;
+                        allCategories = allowedCategories;
                     }
                     else
                     {
@@ -1655,44 +1650,44 @@ namespace MelviVik.Revit.RAS.Core
                     if (connectionSettingsShouldComeAtEnd == true)
                     {
                         var initialDirectory = string.Empty;
-                        var fileVariable = string.Empty;
+                        var initialFile = string.Empty;
                         if (CommonFunctions.GetInitialDirectoryAndFile(
                             uiApp.ActiveUIDocument.Document.DisplayUnitSystem
                             , "Space_Types.PN_14.pg_mechanical_loads.OST_MEPSpaces.txt", "Space_Types", "Space Types",
-                            ref initialDirectory, ref fileVariable, true))
+                            ref initialDirectory, ref initialFile, true))
                         {
-                            InsertSpacesDataReaderForm InsertSpacesDataReaderForm1 = new InsertSpacesDataReaderForm(uiApp, Localization.GetString("commandPlaceSpace"), initialDirectory, fileVariable, Localization.GetString("commandSpacePlacementConfiguration"), "SpacePlacementConfiguration.xml", true, false);
+                            InsertSpacesDataReaderForm insertSpacesForm = new InsertSpacesDataReaderForm(uiApp, Localization.GetString("commandPlaceSpace"), initialDirectory, initialFile, Localization.GetString("commandSpacePlacementConfiguration"), "SpacePlacementConfiguration.xml", true, false);
 
-                            InsertSpacesDataReaderForm1.parameterMappingData = parametersMappingData;
+                            insertSpacesForm.parameterMappingData = parametersMappingData;
 
                             var tempCompanyName = ConfigAppDomain.GetComponentName();
                             if (string.IsNullOrEmpty(tempCompanyName))
                             {
                                 tempCompanyName = CurrentComponent.Component.DisplayName;
                             }
-                            InsertSpacesDataReaderForm1.SharedParametersGroupName = tempCompanyName;
-                            InsertSpacesDataReaderForm1.DisableButtons = true;
+                            insertSpacesForm.SharedParametersGroupName = tempCompanyName;
+                            insertSpacesForm.DisableButtons = true;
                             DialogResult result;
                             while (true)
                             {
-                                result = InsertSpacesDataReaderForm1.ShowDialog();
+                                result = insertSpacesForm.ShowDialog();
 
                                 // The placement loop runs only while the dialog returns Yes with
                                 // exit code Modify2. Any other combination ends the command, and
                                 // only OK counts as success.
-                                if (result != System.Windows.Forms.DialogResult.Yes || InsertSpacesDataReaderForm1.ExitCode != MelviVik.Global.FormExitCodes.Modify2)
+                                if (result != System.Windows.Forms.DialogResult.Yes || insertSpacesForm.ExitCode != MelviVik.Global.FormExitCodes.Modify2)
                                 {
                                     break;
                                 }
 
-                                SubTransaction subtransaction1 = null;
+                                SubTransaction subTransaction = null;
                                 var showDialogAgain = false;
                                 try
                                 {
                                     var exitPlacement = false;
                                     while (!exitPlacement && !showDialogAgain)
                                     {
-                                        if (InsertSpacesDataReaderForm1.GoToLevelView == true)
+                                        if (insertSpacesForm.GoToLevelView == true)
                                         {
                                             // The same commit-switch-restart sequence as
                                             // SetViewForSpaceInsertion is used here, because
@@ -1705,14 +1700,14 @@ namespace MelviVik.Revit.RAS.Core
 
                                             try
                                             {
-                                                View viewByLevelAndElevation = GetViewByLevelNameAndElevation(doc, InsertSpacesDataReaderForm1.InsertionLevel);
+                                                View viewByLevelAndElevation = GetViewByLevelNameAndElevation(doc, insertSpacesForm.InsertionLevel);
                                                 uiApp.ActiveUIDocument.ActiveView = viewByLevelAndElevation;
                                                 // The level and flag are cleared only after a
                                                 // successful view switch. If the switch throws,
                                                 // GoToLevelView stays true and the switch is tried
                                                 // again on the next pass.
-                                                InsertSpacesDataReaderForm1.InsertionLevel = null;
-                                                InsertSpacesDataReaderForm1.GoToLevelView = false;
+                                                insertSpacesForm.InsertionLevel = null;
+                                                insertSpacesForm.GoToLevelView = false;
                                             }
                                             catch
                                             {
@@ -1746,9 +1741,9 @@ namespace MelviVik.Revit.RAS.Core
                                             // Each picked point gets its own SubTransaction, so a
                                             // failed insertion rolls back just that point and
                                             // keeps earlier placements in the outer transaction.
-                                            subtransaction1 = new SubTransaction(uiApp.ActiveUIDocument.Document);
+                                            subTransaction = new SubTransaction(uiApp.ActiveUIDocument.Document);
 
-                                            subtransaction1.Start();
+                                            subTransaction.Start();
 
                                             try
                                             {
@@ -1760,7 +1755,7 @@ namespace MelviVik.Revit.RAS.Core
                                                 // the picked level.
                                                 var spaceInsertionPoint = new XYZ(point.X, point.Y, point.Z + (0.5f));
 
-                                                var firstCreatedPhase = ElementUtils.PhaseUtils.GetPhase(uiApp.ActiveUIDocument.Document.ActiveView);
+                                                var viewPhase = ElementUtils.PhaseUtils.GetPhase(uiApp.ActiveUIDocument.Document.ActiveView);
 
                                                 // The host document and every linked document are
                                                 // searched. The first space that has a level wins,
@@ -1769,7 +1764,7 @@ namespace MelviVik.Revit.RAS.Core
                                                 {
                                                     var isDocumentLinked = DocumentUtils.IsDocumentLinked(document, uiApp.ActiveUIDocument.Document);
 
-                                                    spaceExistingAtPoint = ElementUtils.SpatialElementUtils.GetSpaceAtPointWithPhasePriority(spaceInsertionPoint, document, firstCreatedPhase, isDocumentLinked);
+                                                    spaceExistingAtPoint = ElementUtils.SpatialElementUtils.GetSpaceAtPointWithPhasePriority(spaceInsertionPoint, document, viewPhase, isDocumentLinked);
                                                     if (spaceExistingAtPoint != null && ElementUtils.LevelUtils.Level(spaceExistingAtPoint) != null)
                                                     {
                                                         break;
@@ -1800,24 +1795,24 @@ namespace MelviVik.Revit.RAS.Core
 
                                                     Space spaceCreated = null;
                                                     Room extractedRoom = null;
-                                                    InsertSpacesDataReaderForm1.extractedRoom = null;
+                                                    insertSpacesForm.extractedRoom = null;
                                                     var spaceWithoutPlacement = false;
-                                                    if (SpatialElementPlacementManager.InsertSpace(uiApp, point, out spaceCreated, out spaceWithoutPlacement, out extractedRoom, false, false, firstCreatedPhase))
+                                                    if (SpatialElementPlacementManager.InsertSpace(uiApp, point, out spaceCreated, out spaceWithoutPlacement, out extractedRoom, false, false, viewPhase))
                                                     {
                                                         if (spaceCreated != null)
                                                         {
-                                                            InsertSpacesDataReaderForm1.extractedRoom = extractedRoom;
-                                                            InsertSpacesDataReaderForm1.SetValuesFromDataGridViewForSpace(spaceCreated);
+                                                            insertSpacesForm.extractedRoom = extractedRoom;
+                                                            insertSpacesForm.SetValuesFromDataGridViewForSpace(spaceCreated);
                                                         }
-                                                        subtransaction1.Commit();
+                                                        subTransaction.Commit();
                                                         // A space created without placement means the point
                                                         // was not usable in this view. The loop breaks so
                                                         // the outer loop can switch to the floor plan of
                                                         // that space's level.
                                                         if (spaceWithoutPlacement)
                                                         {
-                                                            InsertSpacesDataReaderForm1.GoToLevelView = spaceWithoutPlacement;
-                                                            InsertSpacesDataReaderForm1.InsertionLevel = ElementUtils.LevelUtils.Level(spaceCreated);
+                                                            insertSpacesForm.GoToLevelView = spaceWithoutPlacement;
+                                                            insertSpacesForm.InsertionLevel = ElementUtils.LevelUtils.Level(spaceCreated);
 
                                                             break;
                                                         }
@@ -1827,24 +1822,24 @@ namespace MelviVik.Revit.RAS.Core
                                                         // When insertion fails, the sub-transaction is
                                                         // rolled back and the data reader dialog is shown
                                                         // again, instead of ending the command.
-                                                        subtransaction1.RollBack();
+                                                        subTransaction.RollBack();
                                                         showDialogAgain = true;
                                                         break;
                                                     }
                                                 }
-                                                else { subtransaction1.RollBack(); }
+                                                else { subTransaction.RollBack(); }
 
-                                                if (subtransaction1 != null && subtransaction1.GetStatus() == TransactionStatus.Started)
+                                                if (subTransaction != null && subTransaction.GetStatus() == TransactionStatus.Started)
                                                 {
-                                                    subtransaction1.Commit();
+                                                    subTransaction.Commit();
                                                 }
                                             }
                                             catch (Exception ex)
                                             {
                                                 MessageBox.Show(ex.ToString(), ConfigAppDomain.GetComponentName(), MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                                if (subtransaction1.GetStatus() == TransactionStatus.Started)
+                                                if (subTransaction.GetStatus() == TransactionStatus.Started)
                                                 {
-                                                    subtransaction1.RollBack();
+                                                    subTransaction.RollBack();
                                                     showDialogAgain = true;
                                                     break;
                                                 }
@@ -1859,9 +1854,9 @@ namespace MelviVik.Revit.RAS.Core
                                     // Any exception that escapes, including Esc during PickPoint,
                                     // commits whatever sub-transaction is open and returns to the
                                     // dialog loop.
-                                    if (subtransaction1 != null && subtransaction1.GetStatus() == TransactionStatus.Started)
+                                    if (subTransaction != null && subTransaction.GetStatus() == TransactionStatus.Started)
                                     {
-                                        subtransaction1.Commit();
+                                        subTransaction.Commit();
                                     }
 
                                     continue;
@@ -1903,29 +1898,29 @@ namespace MelviVik.Revit.RAS.Core
 
                     modifyForm.Text = Localization.GetString("commandPlaceSpace");
 
-                    Button insertRoom = new Button();
-                    insertRoom.AutoSize = true;
-                    insertRoom.AutoSizeMode = AutoSizeMode.GrowAndShrink;
-                    insertRoom.Location = new System.Drawing.Point(84, 3);
-                    insertRoom.MinimumSize = new System.Drawing.Size(75, 23);
-                    insertRoom.Name = "buttonInsertSpace";
-                    insertRoom.Size = new System.Drawing.Size(75, 23);
-                    insertRoom.TabIndex = 0;
-                    insertRoom.Text = Localization.GetString("buttonInsertSelectedSpace");
-                    insertRoom.UseVisualStyleBackColor = true;
-                    insertRoom.Click += buttonInsertRoom_Click;
-                    modifyForm.tableLayoutPanel1.Controls.Add(insertRoom, 3, 0);
+                    Button insertSpace = new Button();
+                    insertSpace.AutoSize = true;
+                    insertSpace.AutoSizeMode = AutoSizeMode.GrowAndShrink;
+                    insertSpace.Location = new System.Drawing.Point(84, 3);
+                    insertSpace.MinimumSize = new System.Drawing.Size(75, 23);
+                    insertSpace.Name = "buttonInsertSpace";
+                    insertSpace.Size = new System.Drawing.Size(75, 23);
+                    insertSpace.TabIndex = 0;
+                    insertSpace.Text = Localization.GetString("buttonInsertSelectedSpace");
+                    insertSpace.UseVisualStyleBackColor = true;
+                    insertSpace.Click += buttonInsertRoom_Click;
+                    modifyForm.tableLayoutPanel1.Controls.Add(insertSpace, 3, 0);
                     modifyForm.ShowDialog(uiApp, string.Empty);
 
                     while (true)
                     {
-                        var error = modifyForm.ExitCode;
-                        if (error != MelviVik.Global.FormExitCodes.Modify2 && error != MelviVik.Global.FormExitCodes.PickElement)
+                        var exitCode = modifyForm.ExitCode;
+                        if (exitCode != MelviVik.Global.FormExitCodes.Modify2 && exitCode != MelviVik.Global.FormExitCodes.PickElement)
                         {
                             break;
                         }
 
-                        switch (error)
+                        switch (exitCode)
                         {
                             case MelviVik.Global.FormExitCodes.Modify2:
                                 {
@@ -1952,13 +1947,13 @@ namespace MelviVik.Revit.RAS.Core
                                                 Space spaceExistingAtPoint = null;
                                                 var spaceInsertionPoint = new XYZ(point.X, point.Y, point.Z + (0.5f));
 
-                                                var firstCreatedPhase = ElementUtils.PhaseUtils.GetPhase(uiApp.ActiveUIDocument.Document.ActiveView);
+                                                var viewPhase = ElementUtils.PhaseUtils.GetPhase(uiApp.ActiveUIDocument.Document.ActiveView);
 
                                                 foreach (Document document in allDocsAndLinkedDocs)
                                                 {
                                                     var isDocumentLinked = DocumentUtils.IsDocumentLinked(document, uiApp.ActiveUIDocument.Document);
 
-                                                    spaceExistingAtPoint = ElementUtils.SpatialElementUtils.GetSpaceAtPointWithPhasePriority(spaceInsertionPoint, document, firstCreatedPhase, isDocumentLinked);
+                                                    spaceExistingAtPoint = ElementUtils.SpatialElementUtils.GetSpaceAtPointWithPhasePriority(spaceInsertionPoint, document, viewPhase, isDocumentLinked);
                                                     if (spaceExistingAtPoint != null && ElementUtils.LevelUtils.Level(spaceExistingAtPoint) != null)
                                                     {
                                                         break;
@@ -2018,7 +2013,7 @@ namespace MelviVik.Revit.RAS.Core
                                                     Room extractedRoom = null;
                                                     {
                                                         bool spaceWithoutPlacement = false;
-                                                        if (SpatialElementPlacementManager.InsertSpace(uiApp, point, out spaceCreated, out spaceWithoutPlacement, out extractedRoom, false, false, firstCreatedPhase))
+                                                        if (SpatialElementPlacementManager.InsertSpace(uiApp, point, out spaceCreated, out spaceWithoutPlacement, out extractedRoom, false, false, viewPhase))
                                                         {
                                                             if (spaceCreated != null)
                                                             {
@@ -2058,7 +2053,7 @@ namespace MelviVik.Revit.RAS.Core
 
                             case MelviVik.Global.FormExitCodes.PickElement:
                                 {
-                                    var selectedElements = SelectionUtils.PickOne(uiApp.ActiveUIDocument);
+                                    SelectionUtils.PickOne(uiApp.ActiveUIDocument);
                                     modifyForm.ExitCode = MelviVik.Global.FormExitCodes.OK;
                                     modifyForm.ShowDialog();
                                 }
@@ -2093,10 +2088,10 @@ namespace MelviVik.Revit.RAS.Core
                 {
                     var SettingsAreFine_ButConnectionSettingsShouldComeAtEnd = false;
                     var connectionSettingsShouldComeAtEnd = true;
-                    // Despite the variable name, this collects rooms. RoomFromProject decides
-                    // whether the type-file dialog is skipped when rooms already exist.
-                    var existingSpaces = ElementUtils.CollectorUtils.GetElementsFromDocument<Room>(uiApp.ActiveUIDocument.Document, typeof(SpatialElement));
-                    if (existingSpaces != null && existingSpaces.Count > 0)
+                    // RoomFromProject decides whether the type-file dialog is skipped when rooms
+                    // already exist.
+                    var existingRooms = ElementUtils.CollectorUtils.GetElementsFromDocument<Room>(uiApp.ActiveUIDocument.Document, typeof(SpatialElement));
+                    if (existingRooms != null && existingRooms.Count > 0)
                     {
                         var settingsToLoad = CommonFunctions.GetDataLoadConfigurationSettings();
                         if (settingsToLoad != null)
@@ -2110,34 +2105,34 @@ namespace MelviVik.Revit.RAS.Core
                     if (connectionSettingsShouldComeAtEnd == true)
                     {
                         var initialDirectory = string.Empty;
-                        var fileVariable = string.Empty;
+                        var initialFile = string.Empty;
                         if (CommonFunctions.GetInitialDirectoryAndFile(
                             uiApp.ActiveUIDocument.Document.DisplayUnitSystem
                             , "Room_Types.PN_3.pg_identity_data.OST_Rooms.txt", "Room_Types", "Room Types",
-                            ref initialDirectory, ref fileVariable, true))
+                            ref initialDirectory, ref initialFile, true))
                         {
-                            InsertRoomsDataReaderForm InsertRoomsDataReaderForm1 = new InsertRoomsDataReaderForm(uiApp, Localization.GetString("commandPlaceRoom"), initialDirectory, fileVariable, Localization.GetString("commandRoomPlacementConfiguration"), "RoomPlacementConfiguration.xml", true);
-                            InsertRoomsDataReaderForm1.parameterMappingData = parametersMappingData;
-                            InsertRoomsDataReaderForm1.DisableButtons = true;
-                            InsertRoomsDataReaderForm1.SharedParametersGroupName = ConfigAppDomain.GetComponentName();
+                            InsertRoomsDataReaderForm insertRoomsForm = new InsertRoomsDataReaderForm(uiApp, Localization.GetString("commandPlaceRoom"), initialDirectory, initialFile, Localization.GetString("commandRoomPlacementConfiguration"), "RoomPlacementConfiguration.xml", true);
+                            insertRoomsForm.parameterMappingData = parametersMappingData;
+                            insertRoomsForm.DisableButtons = true;
+                            insertRoomsForm.SharedParametersGroupName = ConfigAppDomain.GetComponentName();
                             DialogResult result;
                             while (true)
                             {
-                                result = InsertRoomsDataReaderForm1.ShowDialog();
+                                result = insertRoomsForm.ShowDialog();
 
-                                if (result != System.Windows.Forms.DialogResult.Yes || InsertRoomsDataReaderForm1.ExitCode != MelviVik.Global.FormExitCodes.Modify2)
+                                if (result != System.Windows.Forms.DialogResult.Yes || insertRoomsForm.ExitCode != MelviVik.Global.FormExitCodes.Modify2)
                                 {
                                     break;
                                 }
 
-                                SubTransaction subtransaction1 = null;
+                                SubTransaction subTransaction = null;
                                 var showDialogAgain = false;
                                 try
                                 {
                                     var exitPlacement = false;
                                     while (!exitPlacement && !showDialogAgain)
                                     {
-                                        if (InsertRoomsDataReaderForm1.GoToLevelView == true)
+                                        if (insertRoomsForm.GoToLevelView == true)
                                         {
                                             if (_transaction.GetStatus() == TransactionStatus.Started)
                                             {
@@ -2146,10 +2141,10 @@ namespace MelviVik.Revit.RAS.Core
 
                                             try
                                             {
-                                                View viewByLevelAndElevation = GetViewByLevelNameAndElevation(doc, InsertRoomsDataReaderForm1.insertionLevel);
+                                                View viewByLevelAndElevation = GetViewByLevelNameAndElevation(doc, insertRoomsForm.insertionLevel);
                                                 uiApp.ActiveUIDocument.ActiveView = viewByLevelAndElevation;
-                                                InsertRoomsDataReaderForm1.insertionLevel = null;
-                                                InsertRoomsDataReaderForm1.GoToLevelView = false;
+                                                insertRoomsForm.insertionLevel = null;
+                                                insertRoomsForm.GoToLevelView = false;
                                             }
                                             catch
                                             {
@@ -2180,9 +2175,9 @@ namespace MelviVik.Revit.RAS.Core
                                                 break;
                                             }
 
-                                            subtransaction1 = new SubTransaction(uiApp.ActiveUIDocument.Document);
+                                            subTransaction = new SubTransaction(uiApp.ActiveUIDocument.Document);
 
-                                            subtransaction1.Start();
+                                            subTransaction.Start();
 
                                             try
                                             {
@@ -2190,13 +2185,13 @@ namespace MelviVik.Revit.RAS.Core
                                                 Room roomExistingAtPoint = null;
                                                 var roomInsertionPoint = new XYZ(point.X, point.Y, point.Z + (0.5f));
 
-                                                var firstCreatedPhase = ElementUtils.PhaseUtils.GetPhase(uiApp.ActiveUIDocument.Document.ActiveView);
+                                                var viewPhase = ElementUtils.PhaseUtils.GetPhase(uiApp.ActiveUIDocument.Document.ActiveView);
 
                                                 foreach (Document document in allDocsAndLinkedDocs)
                                                 {
                                                     var isDocumentLinked = DocumentUtils.IsDocumentLinked(document, uiApp.ActiveUIDocument.Document);
 
-                                                    roomExistingAtPoint = ElementUtils.SpatialElementUtils.GetRoomAtPointWithPhasePriority(roomInsertionPoint, document, firstCreatedPhase, isDocumentLinked);
+                                                    roomExistingAtPoint = ElementUtils.SpatialElementUtils.GetRoomAtPointWithPhasePriority(roomInsertionPoint, document, viewPhase, isDocumentLinked);
                                                     if (roomExistingAtPoint != null && ElementUtils.LevelUtils.Level(roomExistingAtPoint) != null)
                                                     {
                                                         break;
@@ -2224,41 +2219,41 @@ namespace MelviVik.Revit.RAS.Core
                                                     Room roomCreated = null;
 
                                                     var roomWithoutPlacement = false;
-                                                    if (SpatialElementPlacementManager.InsertRoom(uiApp, point, out roomCreated, out roomWithoutPlacement,  false, firstCreatedPhase))
+                                                    if (SpatialElementPlacementManager.InsertRoom(uiApp, point, out roomCreated, out roomWithoutPlacement,  false, viewPhase))
                                                     {
                                                         if (roomCreated != null)
                                                         {
-                                                            InsertRoomsDataReaderForm1.SetValuesFromDataGridViewForRoom(roomCreated);
+                                                            insertRoomsForm.SetValuesFromDataGridViewForRoom(roomCreated);
                                                         }
-                                                        subtransaction1.Commit();
+                                                        subTransaction.Commit();
                                                         if (roomWithoutPlacement)
                                                         {
-                                                            InsertRoomsDataReaderForm1.GoToLevelView = roomWithoutPlacement;
-                                                            InsertRoomsDataReaderForm1.insertionLevel = ElementUtils.LevelUtils.Level(roomCreated);
+                                                            insertRoomsForm.GoToLevelView = roomWithoutPlacement;
+                                                            insertRoomsForm.insertionLevel = ElementUtils.LevelUtils.Level(roomCreated);
 
                                                             break;
                                                         }
                                                     }
                                                     else
                                                     {
-                                                        subtransaction1.RollBack();
+                                                        subTransaction.RollBack();
                                                         showDialogAgain = true;
                                                         break;
                                                     }
                                                 }
-                                                else { subtransaction1.RollBack(); }
+                                                else { subTransaction.RollBack(); }
 
-                                                if (subtransaction1 != null && subtransaction1.GetStatus() == TransactionStatus.Started)
+                                                if (subTransaction != null && subTransaction.GetStatus() == TransactionStatus.Started)
                                                 {
-                                                    subtransaction1.Commit();
+                                                    subTransaction.Commit();
                                                 }
                                             }
                                             catch (Exception ex)
                                             {
                                                 MessageBox.Show(ex.ToString(), ConfigAppDomain.GetComponentName(), MessageBoxButtons.OK, MessageBoxIcon.Error);
-                                                if (subtransaction1.GetStatus() == TransactionStatus.Started)
+                                                if (subTransaction.GetStatus() == TransactionStatus.Started)
                                                 {
-                                                    subtransaction1.RollBack();
+                                                    subTransaction.RollBack();
                                                     showDialogAgain = true;
                                                     break;
                                                 }
@@ -2270,9 +2265,9 @@ namespace MelviVik.Revit.RAS.Core
                                 }
                                 catch
                                 {
-                                    if (subtransaction1 != null && subtransaction1.GetStatus() == TransactionStatus.Started)
+                                    if (subTransaction != null && subTransaction.GetStatus() == TransactionStatus.Started)
                                     {
-                                        subtransaction1.Commit();
+                                        subTransaction.Commit();
                                     }
 
                                     continue;
@@ -2329,13 +2324,13 @@ namespace MelviVik.Revit.RAS.Core
 
                     while (true)
                     {
-                        var error = modifyForm.ExitCode;
-                        if (error != MelviVik.Global.FormExitCodes.Modify2 && error != MelviVik.Global.FormExitCodes.PickElement)
+                        var exitCode = modifyForm.ExitCode;
+                        if (exitCode != MelviVik.Global.FormExitCodes.Modify2 && exitCode != MelviVik.Global.FormExitCodes.PickElement)
                         {
                             break;
                         }
 
-                        switch (error)
+                        switch (exitCode)
                         {
                             case MelviVik.Global.FormExitCodes.Modify2:
                                 {
@@ -2359,13 +2354,13 @@ namespace MelviVik.Revit.RAS.Core
                                                 Room roomExistingAtPoint = null;
                                                 var roomInsertionPoint = new XYZ(point.X, point.Y, point.Z + (0.5f));
 
-                                                var firstCreatedPhase = ElementUtils.PhaseUtils.GetPhase(uiApp.ActiveUIDocument.Document.ActiveView);
+                                                var viewPhase = ElementUtils.PhaseUtils.GetPhase(uiApp.ActiveUIDocument.Document.ActiveView);
 
                                                 foreach (Document document in allDocsAndLinkedDocs)
                                                 {
                                                     var isDocumentLinked = DocumentUtils.IsDocumentLinked(document, uiApp.ActiveUIDocument.Document);
 
-                                                    roomExistingAtPoint = ElementUtils.SpatialElementUtils.GetRoomAtPointWithPhasePriority(roomInsertionPoint, document, firstCreatedPhase, isDocumentLinked);
+                                                    roomExistingAtPoint = ElementUtils.SpatialElementUtils.GetRoomAtPointWithPhasePriority(roomInsertionPoint, document, viewPhase, isDocumentLinked);
                                                     if (roomExistingAtPoint != null && ElementUtils.LevelUtils.Level(roomExistingAtPoint) != null)
                                                     {
                                                         break;
@@ -2416,7 +2411,7 @@ namespace MelviVik.Revit.RAS.Core
 
                                                 {
                                                     bool roomWithoutPlacement = false;
-                                                    if (SpatialElementPlacementManager.InsertRoom(uiApp, point, out roomCreated, out roomWithoutPlacement,  false, firstCreatedPhase))
+                                                    if (SpatialElementPlacementManager.InsertRoom(uiApp, point, out roomCreated, out roomWithoutPlacement,  false, viewPhase))
                                                     {
                                                         if (roomCreated != null)
                                                         {
@@ -2445,7 +2440,7 @@ namespace MelviVik.Revit.RAS.Core
 
                             case MelviVik.Global.FormExitCodes.PickElement:
                                 {
-                                    var selectedElements = SelectionUtils.PickOne(uiApp.ActiveUIDocument);
+                                    SelectionUtils.PickOne(uiApp.ActiveUIDocument);
                                     modifyForm.ExitCode = MelviVik.Global.FormExitCodes.OK;
                                     modifyForm.ShowDialog();
                                 }
@@ -2494,8 +2489,8 @@ namespace MelviVik.Revit.RAS.Core
 
         Result AnalyzeParameters()
         {
-            var AnalyseQuantities1 = new AnalyseQuantities1();
-            AnalyseQuantities1.Proceed(uiApp);
+            var analyseQuantities = new AnalyseQuantities1();
+            analyseQuantities.Proceed(uiApp);
 
             return Result.Succeeded;
         }
@@ -2787,7 +2782,7 @@ namespace MelviVik.Revit.RAS.Core
             {
                 foreach (Element e in allViews)
                 {
-                    if (e != null && e is ViewPlan && e is ViewPlan && (e as ViewPlan).ViewType == ViewType.FloorPlan)
+                    if (e != null && e is ViewPlan && (e as ViewPlan).ViewType == ViewType.FloorPlan)
                     {
                         var castedView = e as ViewPlan;
                         if (castedView != null)
@@ -2844,8 +2839,8 @@ namespace MelviVik.Revit.RAS.Core
 
         private Result ReadDataFile()
         {
-            var wth = new DataReaderForm(uiApp, Localization.GetString("CommandDataReaderReader"));
-            if (wth.ShowDialog() == System.Windows.Forms.DialogResult.OK)
+            var dataReaderForm = new DataReaderForm(uiApp, Localization.GetString("CommandDataReaderReader"));
+            if (dataReaderForm.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 return Result.Succeeded;
             }
@@ -2862,7 +2857,7 @@ namespace MelviVik.Revit.RAS.Core
             {
                 if (modifyForm.ExitCode == MelviVik.Global.FormExitCodes.PickElement)
                 {
-                    var selectedElements = SelectionUtils.PickOne(uiApp.ActiveUIDocument);
+                    SelectionUtils.PickOne(uiApp.ActiveUIDocument);
                     modifyForm.ExitCode = MelviVik.Global.FormExitCodes.OK;
                     modifyForm.ShowDialog();
                 }
@@ -2881,11 +2876,11 @@ namespace MelviVik.Revit.RAS.Core
 
         Result Configuration()
         {
-            var AreasInsertConfigurationForm1 = new AreasInsertConfigurationForm();
-            AreasInsertConfigurationForm1.Text = Localization.GetString("AreaPlacementConfigurationForm");
-            AreasInsertConfigurationForm1.uiApp = uiApp;
+            var configurationForm = new AreasInsertConfigurationForm();
+            configurationForm.Text = Localization.GetString("AreaPlacementConfigurationForm");
+            configurationForm.uiApp = uiApp;
 
-            var wth = AreasInsertConfigurationForm1.ShowDialog();
+            configurationForm.ShowDialog();
 
             return Result.Succeeded;
         }
@@ -2920,12 +2915,12 @@ namespace MelviVik.Revit.RAS.Core
 
                     if (xmlFile != null)
                     {
-                        var resultRules = AreasInsertConfigurationForm.GetDefaultConfiguration(xmlFile);
-                        var aCM = new AreaCreationManager();
+                        AreasInsertConfigurationForm.GetDefaultConfiguration(xmlFile);
+                        var areaCreationManager = new AreaCreationManager();
 
                         var createdAreas = new ElementSet();
 
-                        aCM.InsertAreas(selectedRooms, createdAreas);
+                        areaCreationManager.InsertAreas(selectedRooms, createdAreas);
                     }
                 }
             }
@@ -2936,19 +2931,19 @@ namespace MelviVik.Revit.RAS.Core
         private List<Room> GetAllRoomsInActiveView()
         {
             var activeView = uiApp.ActiveUIDocument.ActiveView;
-            List<Room> allSelectedRooms = new List<Room>();
+            List<Room> roomsOnLevel = new List<Room>();
 
             // A view without a generating level yields an empty list.
             if (activeView.GenLevel != null)
             {
                 ElementLevelFilter lvlFilter = new ElementLevelFilter(activeView.GenLevel.Id);
 
-                allSelectedRooms = new FilteredElementCollector(uiApp.ActiveUIDocument.Document)
+                roomsOnLevel = new FilteredElementCollector(uiApp.ActiveUIDocument.Document)
                       .WherePasses(new RoomFilter())
                       .WherePasses(lvlFilter)
                       .ToElements().Cast<Room>().ToList();
             }
-            return allSelectedRooms;
+            return roomsOnLevel;
         }
 
         private List<Room> GetSelectedRooms()
@@ -3027,11 +3022,11 @@ namespace MelviVik.Revit.RAS.Core
                     if (xmlFile != null)
                     {
                         var resultRules = AreasInsertConfigurationForm.GetDefaultConfiguration(xmlFile);
-                        var aCM = new AreaCreationManager();
+                        var areaCreationManager = new AreaCreationManager();
 
                         var createdAreas = new ElementSet();
 
-                        aCM.CreateAreas(selectedRooms, resultRules.rulesParameters, createdAreas, true);
+                        areaCreationManager.CreateAreas(selectedRooms, resultRules.rulesParameters, createdAreas, true);
                         {
                             if (System.Windows.Forms.MessageBox.Show(string.Format(Localization.GetString("messageInsertedAreas"), createdAreas.Size.ToString()), ConfigAppDomain.GetComponentName(), MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk) == System.Windows.Forms.DialogResult.OK)
                             {
@@ -3136,7 +3131,7 @@ namespace MelviVik.Revit.RAS.Core
             {
                 if (modifyForm.ExitCode == MelviVik.Global.FormExitCodes.PickElement)
                 {
-                    var selectedElements = SelectionUtils.PickOne(uiApp.ActiveUIDocument);
+                    SelectionUtils.PickOne(uiApp.ActiveUIDocument);
                     modifyForm.ExitCode = MelviVik.Global.FormExitCodes.OK;
                     modifyForm.ShowDialog();
                 }
@@ -3189,15 +3184,15 @@ namespace MelviVik.Revit.RAS.Core
 
             Autodesk.Revit.DB.Element masterElement = null;
             Autodesk.Revit.DB.Element slaveElement = null;
-            Reference rr = null;
+            Reference reference = null;
 
-            rr = uidoc.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element);
+            reference = uidoc.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element);
 
-            masterElement = doc.GetElement(rr);
+            masterElement = doc.GetElement(reference);
 
-            rr = uidoc.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element);
+            reference = uidoc.Selection.PickObject(Autodesk.Revit.UI.Selection.ObjectType.Element);
 
-            slaveElement = doc.GetElement(rr);
+            slaveElement = doc.GetElement(reference);
 
             try
             {
