@@ -60,16 +60,16 @@ namespace MelviVik.Utilities.AppDomainUtils
             // strings are only the fallback when nothing has been stored.
             var productD43 = ConfigAppDomain.GetValue(nameof(Resources.ApplicationData_ProductD43),
                 Resources.ApplicationData_ProductD43);
-            var subProductD43_tools4revit = ConfigAppDomain.GetValue(nameof(Resources.ApplicationData_SubProductD43),
+            var subProductD43 = ConfigAppDomain.GetValue(nameof(Resources.ApplicationData_SubProductD43),
                 Resources.ApplicationData_SubProductD43);
             // A value stored under this key replaces the subproduct chosen above. When the key is
             // absent, the previous value passes through unchanged.
-            subProductD43_tools4revit = ConfigAppDomain.GetValue("ApplicationData_SubProductD43_HACK",
-                subProductD43_tools4revit);
+            subProductD43 = ConfigAppDomain.GetValue("ApplicationData_SubProductD43_HACK",
+                subProductD43);
 
             // Both parts must be relative, because Path.Combine discards everything before a
             // rooted argument.
-            var folder = Path.Combine(productD43, subProductD43_tools4revit);
+            var folder = Path.Combine(productD43, subProductD43);
             var folderWithApp = Path.Combine(applicationDataFolder, folder);
 
             return folderWithApp;
@@ -271,8 +271,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         public static string GetFileNameInFolder(string FileName, string Folder, FileExistsAction fileExistsAction)
         {
             // Folder is taken as given; nothing from AppData or the configured product is added.
-            var folderWithApp = Folder;
-            if (!Directory.Exists(folderWithApp))
+            if (!Directory.Exists(Folder))
             {
                 var folders = Path.GetDirectoryName(FileName).Split('\\');
                 var curFolde = Folder;
@@ -284,7 +283,7 @@ namespace MelviVik.Utilities.AppDomainUtils
                 }
             }
 
-            var result = folderWithApp + @"\" + FileName;
+            var result = Folder + @"\" + FileName;
 
             // Same existing-file handling as GetFileName, with numbered names placed directly
             // under Folder.
@@ -307,7 +306,7 @@ namespace MelviVik.Utilities.AppDomainUtils
                                 var fileNameWithIndex = Path.GetFileNameWithoutExtension(FileName) +
                                                         fileIndex +
                                                         Path.GetExtension(FileName);
-                                result = Path.Combine(folderWithApp, fileNameWithIndex);
+                                result = Path.Combine(Folder, fileNameWithIndex);
                                 fileIndex++;
                             } while (File.Exists(result));
                         }
@@ -321,7 +320,7 @@ namespace MelviVik.Utilities.AppDomainUtils
                             var fileNameWithIndex = Path.GetFileNameWithoutExtension(FileName) +
                                                     fileIndex2 +
                                                     Path.GetExtension(FileName);
-                            result = Path.Combine(folderWithApp, fileNameWithIndex);
+                            result = Path.Combine(Folder, fileNameWithIndex);
                             fileIndex2++;
                         } while (File.Exists(result));
 

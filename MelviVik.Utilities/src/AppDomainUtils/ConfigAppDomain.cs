@@ -17,7 +17,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         {
             // Reads LibraryPathFull, a different key from the LibraryPath key written by
             // SetComponentLibaryPath.
-            return GetValue("PelreLiaRevitBidExtentionsD43.LibraryPathFull", "").ToString();
+            return GetValue("PelreLiaRevitBidExtentionsD43.LibraryPathFull", "");
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         /// </summary>
         public static string GetComponentLibaryPath()
         {
-            return GetValue("PelreLiaRevitBidExtentionsD43.LibraryPath", "").ToString();
+            return GetValue("PelreLiaRevitBidExtentionsD43.LibraryPath", "");
         }
 
 
@@ -66,7 +66,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         {
             try
             {
-                return GetValue("MelviVik.Domain.LibraryPath", "").ToString();
+                return GetValue("MelviVik.Domain.LibraryPath", "");
             }
             catch
             {
@@ -84,7 +84,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         {
             try
             {
-                return GetValue("Ac.Domain.DataFolderPath", "").ToString();
+                return GetValue("Ac.Domain.DataFolderPath", "");
             }
             catch
             {
@@ -192,7 +192,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         /// </summary>
         public static string GetComponentDisplayName()
         {
-            return GetValue("PelreLiaRevitBidExtentionsD43.ComponentDisplayName", "").ToString();
+            return GetValue("PelreLiaRevitBidExtentionsD43.ComponentDisplayName", "");
         }
 
         /// <summary>
@@ -208,7 +208,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         /// </summary>
         public static string GetActiveFunction()
         {
-            return GetValue("PelreLiaRevitBidExtentionsD43.ActiveFunction", "").ToString();
+            return GetValue("PelreLiaRevitBidExtentionsD43.ActiveFunction", "");
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         /// </summary>
         public static string GetComponentName()
         {
-            return GetValue("PelreLiaRevitBidExtentionsD43.ComponentName", "tools4revit").ToString();
+            return GetValue("PelreLiaRevitBidExtentionsD43.ComponentName", "tools4revit");
         }
 
         /// <summary>
@@ -232,7 +232,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         /// </summary>
         public static string GetDisplayVersion()
         {
-            return GetValue("PelreLiaRevitBidExtentionsD43.DisplayVersion", "").ToString();
+            return GetValue("PelreLiaRevitBidExtentionsD43.DisplayVersion", "");
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace MelviVik.Utilities.AppDomainUtils
         /// </summary>
         public static string GetComponentProgramDataForlder()
         {
-            return GetValue("PelreLiaRevitBidExtentionsD43.ProgramDataForlder", "").ToString();
+            return GetValue("PelreLiaRevitBidExtentionsD43.ProgramDataForlder", "");
         }
 
         /// <summary>

@@ -78,7 +78,7 @@ namespace MelviVik.Revit.RAS.Classes.SortMark
 
 							formInput.Width = 250;
 							formInput.FormBorderStyle = FormBorderStyle.FixedSingle;
-							formInput.labelValue.Text = Localization.GetString("globalCaptionSharedParameterName") + ":"; ;
+							formInput.labelValue.Text = Localization.GetString("globalCaptionSharedParameterName") + ":";
 
 							if (formInput.ShowDialog() == DialogResult.OK)
 							{
@@ -190,9 +190,9 @@ namespace MelviVik.Revit.RAS.Classes.SortMark
 		}
 		private static void FormShowData_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
 		{
-			DataGridView ss = sender as DataGridView;
-			ss.FindForm().DialogResult = DialogResult.OK;
-			ss.FindForm().Close();
+			DataGridView dataGridView = sender as DataGridView;
+			dataGridView.FindForm().DialogResult = DialogResult.OK;
+			dataGridView.FindForm().Close();
 		}
 
 		/// <summary>
@@ -201,7 +201,7 @@ namespace MelviVik.Revit.RAS.Classes.SortMark
 		/// </summary>
 		private static void CreateNewSharedParamter(Document doc, string parameterName, ForgeTypeId parameterGroup, string sharedParameterGroup = "SortMark")
 		{
-			Categories catement = doc.Settings.Categories;
+			Categories categories = doc.Settings.Categories;
 
 			Autodesk.Revit.DB.CategorySet categorySet = new Autodesk.Revit.DB.CategorySet();
 			foreach (BuiltInCategory builtInCategory in Enum.GetValues(typeof(BuiltInCategory)))
@@ -210,7 +210,7 @@ namespace MelviVik.Revit.RAS.Classes.SortMark
 				// the empty catch.
 				try
 				{
-					Category category = catement[builtInCategory];
+					Category category = categories[builtInCategory];
 
 					if (category != null && category.AllowsBoundParameters)
 					{
