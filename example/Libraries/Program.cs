@@ -21,7 +21,7 @@ namespace Libraries
     }
 
     /// <summary>
-    /// One call of each library part's job on input made here, with its result.
+    /// One call of each library part on input made here, with its result.
     /// </summary>
     internal static class Program
     {

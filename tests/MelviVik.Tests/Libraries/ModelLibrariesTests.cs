@@ -15,7 +15,7 @@ using Xunit;
 namespace MelviVik.Tests.Libraries
 {
     /// <summary>
-    /// The library jobs that work on the host's model: 009, 005, 003 and 004.
+    /// The library parts that work on the host's model: 009, 005, 003 and 004.
     /// </summary>
     public class ModelLibrariesTests
     {
